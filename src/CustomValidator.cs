@@ -1,0 +1,9 @@
+using System.Data.SqlClient;
+
+namespace GDESPACHO.Servidor
+{    
+    sealed partial class CustomValidator : System.IdentityModel.Selectors.UserNamePasswordValidator
+    {
+
+    }
+}

@@ -1,0 +1,6 @@
+namespace GDESPACHO.Servidor
+{
+    sealed class Placeholder
+    {
+    }
+}
