@@ -101,6 +101,31 @@ namespace GDESPACHO.Servidor
 
         #region METHODS ACCESING DATABASE
 
+        /// <summary>
+        /// True when checkDB_Conn opens the Sidunea connection, false when it cannot
+        /// </summary>
+        public static bool isConnectedToMySql()
+        {
+            try
+            {
+                return checkDB_Conn();
+            }
+            catch (Exception ex)
+            {
+                Log.Instance.Error(ex.Message);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Close both shared connections
+        /// </summary>
+        public static void detenerMySql()
+        {
+            getClosedConnection();
+            getSiduneaClosedConnection();
+        }
+
         #endregion
     }
 }

@@ -30,6 +30,7 @@ namespace GDESPACHO.Servidor
 
             var baseAddress = new Uri(path_tcpIp);
             host = new ServiceHost(new FileRepositoryService { Path = Constants.PATH_FILE }, baseAddress);
+            host.AddServiceEndpoint(typeof(IFileRepositoryService), binding, "");
         }
         #endregion
         #region METHODS

@@ -43,6 +43,11 @@ namespace GDESPACHO.Servidor
             this.name = name;
         }
 
+        public static GESDESIdentity Create(string name)
+        {
+            return new GESDESIdentity(name);
+        }
+
         public string AuthenticationType
         {
             get { return "basic"; }
@@ -74,6 +79,16 @@ namespace GDESPACHO.Servidor
         public GESDESPrincipal(IIdentity identity)
         {
             this.identity = identity;
+        }
+
+        public static GESDESPrincipal Create(IIdentity identity)
+        {
+            return new GESDESPrincipal(identity);
+        }
+
+        public bool IsInRole(string role)
+        {
+            return Roles != null && Array.IndexOf(Roles, role) >= 0;
         }
 
         public static GESDESPrincipal Current

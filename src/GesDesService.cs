@@ -144,8 +144,8 @@ namespace GDESPACHO.Servidor
             DateTime dtFecha = DateTime.MinValue;
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.Parameters.Add("@tabla", MySqlDbType.VarChar).Value = tabla;
                 cmd.CommandText = ultActQuery;
 
@@ -187,7 +187,7 @@ namespace GDESPACHO.Servidor
             }
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
 
             int i1 = DateTime.Compare(dtRecuperado, dtFecha);
@@ -235,8 +235,8 @@ namespace GDESPACHO.Servidor
             {
                 try
                 {
-                    MySqlConexion.Conexion.Open();
-                    cmd = MySqlConexion.Conexion.CreateCommand();
+                    Conexion.getConnection().Open();
+                    cmd = Conexion.getConnection().CreateCommand();
                     cmd.CommandText = leerTodosImportadoresQuery;
                     MySqlDataReader o = cmd.ExecuteReader();
                     while (o.Read())
@@ -265,7 +265,7 @@ namespace GDESPACHO.Servidor
                 }
                 finally
                 {
-                    MySqlConexion.CerrarConexion();
+                    Conexion.getClosedConnection();
                 }
                 return listaImportadores;
             }
@@ -276,8 +276,8 @@ namespace GDESPACHO.Servidor
 
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = verificarImportador;
                 MySqlParameter p = cmd.Parameters.AddWithValue("@idImportador", c.CVEENTIMP);
 
@@ -315,7 +315,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return false;
         }
@@ -325,8 +325,8 @@ namespace GDESPACHO.Servidor
             tblentimp impLocal = c;
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = verificarImportador;
                 MySqlParameter p = cmd.Parameters.AddWithValue("@idImportador", impLocal.CVEENTIMP);
 
@@ -376,7 +376,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return false;
         }
@@ -386,8 +386,8 @@ namespace GDESPACHO.Servidor
             string idLocal = id;
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = eliminarImportador;
                 MySqlParameter p = cmd.Parameters.AddWithValue("@CVEENTIMP", idLocal);
                 int i = cmd.ExecuteNonQuery();
@@ -404,7 +404,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return false;
         }
@@ -421,8 +421,8 @@ namespace GDESPACHO.Servidor
             {
                 try
                 {
-                    MySqlConexion.Conexion.Open();
-                    cmd = MySqlConexion.Conexion.CreateCommand();
+                    Conexion.getConnection().Open();
+                    cmd = Conexion.getConnection().CreateCommand();
                     cmd.CommandText = leerTodosProveedoresQuery;
                     MySqlDataReader o = cmd.ExecuteReader();
 
@@ -454,7 +454,7 @@ namespace GDESPACHO.Servidor
                 }
                 finally
                 {
-                    MySqlConexion.CerrarConexion();
+                    Conexion.getClosedConnection();
                 }
                 return listaProveedores;
             }
@@ -465,8 +465,8 @@ namespace GDESPACHO.Servidor
 
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = verificarProveedor;
                 MySqlParameter pp = cmd.Parameters.AddWithValue("@idProveedor", p.CVEENTPRV);
 
@@ -506,7 +506,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return 0;
         }
@@ -516,8 +516,8 @@ namespace GDESPACHO.Servidor
             tblentprv proveedorLocal = p;
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = verificarProveedor;
                 MySqlParameter pp = cmd.Parameters.AddWithValue("@idProveedor", proveedorLocal.CVEENTPRV);
 
@@ -566,7 +566,7 @@ namespace GDESPACHO.Servidor
             }
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return false;
         }
@@ -576,8 +576,8 @@ namespace GDESPACHO.Servidor
             int idLocal = id;
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = eliminarProveedor;
                 MySqlParameter p = cmd.Parameters.AddWithValue("@CVEENTPRV", idLocal);
                 int i = cmd.ExecuteNonQuery();
@@ -596,7 +596,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return false;
         }
@@ -613,8 +613,8 @@ namespace GDESPACHO.Servidor
             {
                 try
                 {
-                    MySqlConexion.Conexion.Open();
-                    cmd = MySqlConexion.Conexion.CreateCommand();
+                    Conexion.getConnection().Open();
+                    cmd = Conexion.getConnection().CreateCommand();
                     cmd.CommandText = leerTodosFormulariosQuery;
                     MySqlDataReader o = cmd.ExecuteReader();
 
@@ -638,7 +638,7 @@ namespace GDESPACHO.Servidor
                 }
                 finally
                 {
-                    MySqlConexion.CerrarConexion();
+                    Conexion.getClosedConnection();
                 }
                 return listaFormularios;
             }
@@ -648,8 +648,8 @@ namespace GDESPACHO.Servidor
 
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = verificarFormulario;
                 MySqlParameter p0 = cmd.Parameters.AddWithValue("@idFormulario", p.id);
 
@@ -689,7 +689,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return 0;
         }
@@ -698,8 +698,8 @@ namespace GDESPACHO.Servidor
             formulario formularioLocal = p;
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = verificarFormulario;
                 MySqlParameter pp = cmd.Parameters.AddWithValue("@idFormulario", formularioLocal.id);
 
@@ -741,7 +741,7 @@ namespace GDESPACHO.Servidor
             }
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return false;
         }
@@ -750,8 +750,8 @@ namespace GDESPACHO.Servidor
             int idLocal = id;
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = eliminarFormulario;
                 MySqlParameter p = cmd.Parameters.AddWithValue("@id", idLocal);
                 int i = cmd.ExecuteNonQuery();
@@ -768,7 +768,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return false;
         }
@@ -779,8 +779,8 @@ namespace GDESPACHO.Servidor
             try
             {
                 List<formulario> listaFormularios = new List<formulario>();
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 switch (tipo)
                 {
                     case 0:
@@ -822,7 +822,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return null;
         }
@@ -831,8 +831,8 @@ namespace GDESPACHO.Servidor
         {
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = recuperarFormularioQuery;
                 cmd.Parameters.AddWithValue("@idFormulario", idFormulario);
                 MySqlDataReader dr = cmd.ExecuteReader();
@@ -884,7 +884,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return null;
         }
@@ -898,8 +898,8 @@ namespace GDESPACHO.Servidor
             string declarante = "";
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = "SELECT NOMENTDEC FROM vblentdec;";
                 Object scalar = cmd.ExecuteScalar();
                 if (scalar != null)
@@ -916,7 +916,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return declarante;
         }
@@ -926,8 +926,8 @@ namespace GDESPACHO.Servidor
             string destino = "";
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = "SELECT NOMADU FROM qbladuana;";
                 Object scalar = cmd.ExecuteScalar();
                 if (scalar != null)
@@ -944,7 +944,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return destino;
         }
@@ -960,8 +960,8 @@ namespace GDESPACHO.Servidor
             {
                 try
                 {
-                    MySqlConexion.Conexion.Open();
-                    cmd = MySqlConexion.Conexion.CreateCommand();
+                    Conexion.getConnection().Open();
+                    cmd = Conexion.getConnection().CreateCommand();
                     cmd.CommandText = leerTodosDeclarantesQuery;
                     MySqlDataReader o = cmd.ExecuteReader();
 
@@ -993,7 +993,7 @@ namespace GDESPACHO.Servidor
 
                 finally
                 {
-                    MySqlConexion.CerrarConexion();
+                    Conexion.getClosedConnection();
                 }
                 return listaDeclarantes;
             }
@@ -1004,8 +1004,8 @@ namespace GDESPACHO.Servidor
         {
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = verificarDeclarante;
                 MySqlParameter p0 = cmd.Parameters.AddWithValue("@idDeclarante", d.CVEENTDEC);
 
@@ -1046,7 +1046,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return 0;
         }
@@ -1056,8 +1056,8 @@ namespace GDESPACHO.Servidor
             tblentdec declaranteLocal = d;
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = verificarDeclarante;
                 MySqlParameter dcdec = cmd.Parameters.AddWithValue("@idDeclarante", declaranteLocal.CVEENTDEC);
 
@@ -1106,7 +1106,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return false;
         }
@@ -1116,8 +1116,8 @@ namespace GDESPACHO.Servidor
             int idLocal = id;
             try
             {
-                MySqlConexion.Conexion.Open();
-                cmd = MySqlConexion.Conexion.CreateCommand();
+                Conexion.getConnection().Open();
+                cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = eliminarDeclarante;
                 MySqlParameter p = cmd.Parameters.AddWithValue("@CVEENTDEC", idLocal);
                 int i = cmd.ExecuteNonQuery();
@@ -1135,7 +1135,7 @@ namespace GDESPACHO.Servidor
 
             finally
             {
-                MySqlConexion.CerrarConexion();
+                Conexion.getClosedConnection();
             }
             return false;
         }

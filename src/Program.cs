@@ -33,7 +33,7 @@ namespace GDESPACHO.Servidor {
 
                 DatosServidor.SiduneaCadenaConexion = section.ConnectionStrings["SIDUNEAServer"].ConnectionString;
 
-               DatosServidor.ServIPLocal = Funciones_Red.getIpConectado();
+               DatosServidor.ServIPLocal = GetLocalIPAddress();
 
                 TrialMaker TM = new TrialMaker(DatosServidor.ServSoftware,Application.ProductVersion.Substring(0, Application.ProductVersion.LastIndexOf(".")), Application.StartupPath + "\\trial-maker-rec-data.txt", Application.StartupPath + "\\trial-maker-data.txt", "", 9749645, 0);
                 
@@ -47,7 +47,7 @@ namespace GDESPACHO.Servidor {
                 TM.CompleteRegKey(buffer);
 
 
-                Funciones_Logs.LogServidor().Info("Inicio sistema.");
+                Log.Instance.Info("Inicio sistema.");
 
                 switch (TM.getRunType())
                 {
@@ -62,15 +62,15 @@ namespace GDESPACHO.Servidor {
                         else
                             Manual = false;
 
-                        Application.Run(new Preloader());
-                        Application.Run(new Frm_Principal(Manual, DatosServidor.ServSoftware, DatosServidor.ServSoftVersion, DatosServidor.ServAcceso));
+                        Application.Run(new frmMain());
+                        Application.Run(new frmDatosServidor(Manual, DatosServidor.ServSoftware, DatosServidor.ServSoftVersion, DatosServidor.ServAcceso));
                         break;
                 }
             }
             catch (Exception ex)
             {
                 string Mensaje = "GDESPACHO.Servidor.exe. Excepcion: " + ex.ToString();
-                Funciones_Logs.LogServidor().Error(Mensaje);
+                Log.Instance.Error(Mensaje);
                 DialogResult ds = MessageBox.Show(Mensaje);
             }
         }

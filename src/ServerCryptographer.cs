@@ -141,12 +141,12 @@ namespace GDESPACHO.Servidor
                 messageXmlDocuent.Load(memoryStream);
             }
 
-            Cryptographer.Encrypt(messageXmlDocuent, elementToEncrypt);
+            Encrypt(messageXmlDocuent, elementToEncrypt);
             var encryptedMessageBuffer = Encoding.UTF8.GetBytes(messageXmlDocuent.OuterXml);
 
-            var b = bufferManager.TakeBuffer(encryptedMessageBuffer.Length);
+            var b = bufferManager.TakeBuffer(messageOffset + encryptedMessageBuffer.Length);
 
-            Array.Copy(encryptedMessageBuffer, 0, b, 0, encryptedMessageBuffer.Length);
+            Array.Copy(encryptedMessageBuffer, 0, b, messageOffset, encryptedMessageBuffer.Length);
 
             bufferManager.ReturnBuffer(buffer.Array);
 
@@ -163,7 +163,7 @@ namespace GDESPACHO.Servidor
                 messageXmlDocuent.Load(memoryStream);
             }
 
-            Cryptographer.Decrypt(messageXmlDocuent);
+            Decrypt(messageXmlDocuent);
             var decryptedMessageBuffer = Encoding.UTF8.GetBytes(messageXmlDocuent.OuterXml);
 
             var b = bufferManager.TakeBuffer(decryptedMessageBuffer.Length);

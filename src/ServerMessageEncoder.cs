@@ -25,10 +25,10 @@ namespace GDESPACHO.Servidor
             switch (this.ContentEncryption)
             {
                 case ContentEncryptionType.TripleDES:
-                    buffer = buffer.EncryptBuffer(bufferManager, messageOffset);
+                    buffer = ServerCryptographer.EncryptBuffer(buffer, bufferManager, messageOffset);
                     break;
                 case ContentEncryptionType.RijndaelManaged:
-                    buffer = buffer.EncryptBuffer(bufferManager, messageOffset, ContentEncryptionType.RijndaelManaged.ToString());
+                    buffer = ServerCryptographer.EncryptBuffer(buffer, bufferManager, messageOffset, ContentEncryptionType.RijndaelManaged.ToString());
                     break;
             }
 
@@ -44,7 +44,7 @@ namespace GDESPACHO.Servidor
             if (this.ContentCompression > 0)
                 buffer = CommonMessageEncoder.DecompressBuffer(buffer, bufferManager);
             if (this.ContentEncryption > 0)
-                buffer = buffer.DecryptBuffer(bufferManager);
+                buffer = ServerCryptographer.DecryptBuffer(buffer, bufferManager);
             Message message = this.innerEncoder.ReadMessage(buffer, bufferManager);
             message.Properties.Encoder = this;
             return message;

@@ -21,6 +21,7 @@ namespace GDESPACHO.Servidor
 
         static SiduneaServer()
         {
+            configConexion();
         }
 
         #endregion

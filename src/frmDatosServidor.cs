@@ -113,6 +113,12 @@ namespace GDESPACHO.Servidor
                     var a = new rdAppEntities();
                     var b = new rdServiciosEntities();
                     var d = new rdServiciosEntities1();
+                    host = new ServiceHost(new GESDESService());
+                    host.Open();
+                    hostInfo = new ServiceHost(typeof(ServerInfoService));
+                    hostInfo.Open();
+                    SiduneaServer.Start();
+                    FileServer.Start();
                     // Si se ha llegado aquí, no ha habido excepciones
                     string cadConnStr = @"data source=" + cadServidor + @";Port=3306;charset=latin1;persist Security Info=True;user id=root;password=<password>;Allow Zero Datetime=True;";
                     imgError.Image = global::GDESPACHO.Servidor.Properties.Resources.Sinc1_ico_16;
@@ -190,6 +196,7 @@ namespace GDESPACHO.Servidor
                             // Finalizo el servidor
                             editPuerto.Enabled = true;
                             host.Close();
+                            hostInfo.Close();
                             etiError.Text = "Conectando...";
                             btnIniciar.Text = "Iniciar";
                             
@@ -229,6 +236,10 @@ namespace GDESPACHO.Servidor
                 }
                 
                 Conexion.detenerMySql();
+                if (host != null) host.Close();
+                if (hostInfo != null) hostInfo.Close();
+                SiduneaServer.Close();
+                FileServer.Close();
                 SemaforoLogin.Wait();
                 this.Close();
                 System.Windows.Forms.Application.Exit();
@@ -283,6 +294,7 @@ namespace GDESPACHO.Servidor
         #region PARTE REMOTING
         // Remoting
         System.ServiceModel.ServiceHost host;
+        System.ServiceModel.ServiceHost hostInfo;
         #endregion
 
         

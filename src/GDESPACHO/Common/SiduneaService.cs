@@ -12,6 +12,7 @@ using MySql.Data.MySqlClient;
 using NLog;
 using ALungu.Security.Cryptography;
 using System.ServiceModel;
+using GDESPACHO.Servidor;
 
 namespace GDESPACHO.Common
 {
@@ -255,8 +256,8 @@ namespace GDESPACHO.Common
 
             try
             {
-                ConexionSidunea.Obtener().Open();
-                cmd = ConexionSidunea.Obtener().CreateCommand();
+                Conexion.getSiduneaConnection().Open();
+                cmd = Conexion.getSiduneaConnection().CreateCommand();
                 cmd.CommandText = consultaSQL;
                 cmd.Parameters.AddWithValue("@codPosara", codPosara);
                 cmd.Parameters.AddWithValue("@co2Posara", co2Posara);
@@ -286,7 +287,7 @@ namespace GDESPACHO.Common
             }
             finally
             {
-                ConexionSidunea.Cerrar();
+                Conexion.getSiduneaClosedConnection();
             }
 
             return s;
@@ -302,8 +303,8 @@ namespace GDESPACHO.Common
 
             try
             {
-                ConexionSidunea.Obtener().Open();
-                cmd = ConexionSidunea.Obtener().CreateCommand();
+                Conexion.getSiduneaConnection().Open();
+                cmd = Conexion.getSiduneaConnection().CreateCommand();
                 cmd.CommandText = consultaSQL;
                 // Surrounding spaces are trimmed before the exact match. A null port throws inside
                 // the try, so the call reports false.
@@ -321,7 +322,7 @@ namespace GDESPACHO.Common
             }
             finally
             {
-                ConexionSidunea.Cerrar();
+                Conexion.getSiduneaClosedConnection();
             }
 
             return existe;
@@ -337,8 +338,8 @@ namespace GDESPACHO.Common
 
             try
             {
-                ConexionSidunea.Obtener().Open();
-                cmd = ConexionSidunea.Obtener().CreateCommand();
+                Conexion.getSiduneaConnection().Open();
+                cmd = Conexion.getSiduneaConnection().CreateCommand();
                 cmd.CommandText = consultaSQL;
                 // Surrounding spaces are trimmed before the exact match. A null location ends in
                 // the catch and the result is false.
@@ -356,7 +357,7 @@ namespace GDESPACHO.Common
             }
             finally
             {
-                ConexionSidunea.Cerrar();
+                Conexion.getSiduneaClosedConnection();
             }
 
             return existe;
@@ -366,8 +367,8 @@ namespace GDESPACHO.Common
         {
             try
             {
-                ConexionSidunea.Obtener().Open();
-                cmd = ConexionSidunea.Obtener().CreateCommand();
+                Conexion.getSiduneaConnection().Open();
+                cmd = Conexion.getSiduneaConnection().CreateCommand();
                 string consultaSQL;
 
                 //Filtra solo depósitos aduaneros
@@ -418,7 +419,7 @@ namespace GDESPACHO.Common
             }
             finally
             {
-                ConexionSidunea.Cerrar();
+                Conexion.getSiduneaClosedConnection();
             }
 
             // Reached only after an exception; callers get null rather than an empty list.
@@ -454,7 +455,7 @@ namespace GDESPACHO.Common
             }
             finally
             {
-                ConexionSidunea.Cerrar();
+                Conexion.getSiduneaClosedConnection();
             }
 
             return "";
@@ -468,8 +469,8 @@ namespace GDESPACHO.Common
         {
             try
             {
-                ConexionSidunea.Obtener().Open();
-                cmd = ConexionSidunea.Obtener().CreateCommand();
+                Conexion.getSiduneaConnection().Open();
+                cmd = Conexion.getSiduneaConnection().CreateCommand();
                 cmd.CommandText = recuperarImportador;
                 cmd.Parameters.AddWithValue("@qryEntimp", numDocumento);
 
@@ -517,7 +518,7 @@ namespace GDESPACHO.Common
             }
             finally
             {
-                ConexionSidunea.Cerrar();
+                Conexion.getSiduneaClosedConnection();
             }
 
             return null;
@@ -536,8 +537,8 @@ namespace GDESPACHO.Common
 
             try
             {
-                ConexionSidunea.Obtener().Open();
-                cmd = ConexionSidunea.Obtener().CreateCommand();
+                Conexion.getSiduneaConnection().Open();
+                cmd = Conexion.getSiduneaConnection().CreateCommand();
                 string consultaSQL = leerReglasSiduneaQuery;
                 cmd.CommandText = consultaSQL;
                 MySqlDataReader rdr = cmd.ExecuteReader();
@@ -561,7 +562,7 @@ namespace GDESPACHO.Common
             }
             finally
             {
-                ConexionSidunea.Cerrar();
+                Conexion.getSiduneaClosedConnection();
             }
 
 
@@ -580,8 +581,8 @@ namespace GDESPACHO.Common
 
             try
             {
-                ConexionSidunea.Obtener().Open();
-                cmd = ConexionSidunea.Obtener().CreateCommand();
+                Conexion.getSiduneaConnection().Open();
+                cmd = Conexion.getSiduneaConnection().CreateCommand();
                 string consultaSQL = leerReglasRegExtQuery;
                 cmd.CommandText = consultaSQL;
 
@@ -606,7 +607,7 @@ namespace GDESPACHO.Common
             }
             finally
             {
-                ConexionSidunea.Cerrar();
+                Conexion.getSiduneaClosedConnection();
             }
 
 
@@ -662,8 +663,8 @@ namespace GDESPACHO.Common
 
             try
             {
-                ConexionSidunea.Obtener().Open();
-                cmd = ConexionSidunea.Obtener().CreateCommand();
+                Conexion.getSiduneaConnection().Open();
+                cmd = Conexion.getSiduneaConnection().CreateCommand();
                 string consultaSQL;
 
                 //Busca en la partida completa
@@ -733,7 +734,7 @@ namespace GDESPACHO.Common
             }
             finally
             {
-                ConexionSidunea.Cerrar();
+                Conexion.getSiduneaClosedConnection();
             }
 
             return null;
@@ -744,8 +745,8 @@ namespace GDESPACHO.Common
 
             try
             {
-                ConexionSidunea.Obtener().Open();
-                cmd = ConexionSidunea.Obtener().CreateCommand();
+                Conexion.getSiduneaConnection().Open();
+                cmd = Conexion.getSiduneaConnection().CreateCommand();
 
                 // A contains search on the description text; an empty string returns the whole
                 // tariff table.
@@ -796,7 +797,7 @@ namespace GDESPACHO.Common
             }
             finally
             {
-                ConexionSidunea.Cerrar();
+                Conexion.getSiduneaClosedConnection();
             }
 
             return null;
@@ -807,8 +808,8 @@ namespace GDESPACHO.Common
 
             try
             {
-                ConexionSidunea.Obtener().Open();
-                cmd = ConexionSidunea.Obtener().CreateCommand();
+                Conexion.getSiduneaConnection().Open();
+                cmd = Conexion.getSiduneaConnection().CreateCommand();
 
                 // The search runs on the port code CVEPTOPAI even though the parameter is named as
                 // a description; results are sorted by description.
@@ -848,7 +849,7 @@ namespace GDESPACHO.Common
             }
             finally
             {
-                ConexionSidunea.Cerrar();
+                Conexion.getSiduneaClosedConnection();
             }
 
             return null;
@@ -858,8 +859,8 @@ namespace GDESPACHO.Common
         {
             try
             {
-                ConexionSidunea.Obtener().Open();
-                cmd = ConexionSidunea.Obtener().CreateCommand();
+                Conexion.getSiduneaConnection().Open();
+                cmd = Conexion.getSiduneaConnection().CreateCommand();
 
                 // As with ports, the match is on the document code CVEENTDOC and the sort on its
                 // description.
@@ -899,7 +900,7 @@ namespace GDESPACHO.Common
             }
             finally
             {
-                ConexionSidunea.Cerrar();
+                Conexion.getSiduneaClosedConnection();
             }
 
             return null;
@@ -914,8 +915,8 @@ namespace GDESPACHO.Common
             try
             {
                 double tasaCambio = 0;
-                ConexionSidunea.Obtener().Open();
-                cmd = ConexionSidunea.Obtener().CreateCommand();
+                Conexion.getSiduneaConnection().Open();
+                cmd = Conexion.getSiduneaConnection().CreateCommand();
                 string consultaSQL = "SELECT FECHA_IMP FROM comparacioncambiaria LIMIT 1";
                 cmd.CommandText = consultaSQL;
                 // With an empty table ExecuteScalar gives null and Convert.ToDateTime turns it
@@ -960,7 +961,7 @@ namespace GDESPACHO.Common
             }
             finally
             {
-                ConexionSidunea.Cerrar();
+                Conexion.getSiduneaClosedConnection();
             }
             return 0;
         }

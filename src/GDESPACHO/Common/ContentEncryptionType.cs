@@ -1,0 +1,9 @@
+namespace GDESPACHO.Common
+{
+    public enum ContentEncryptionType
+    {
+        none = 0,
+        TripleDES,
+        RijndaelManaged
+    }
+}
