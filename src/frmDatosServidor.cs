@@ -76,6 +76,8 @@ namespace GDESPACHO.Servidor
                 etiError.Text += (!mysqlOk ? " Conectando" : "");
                 btnIniciar.Text = "Iniciar";
                 
+                this.Shown -= Shown_Raised;
+                this.Opacity = 1;
                 this.Show();
                 this.FormClosing += new FormClosingEventHandler(frmDatosServidor_FormClosing);
             }

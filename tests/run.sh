@@ -27,4 +27,5 @@ sleep 1
 
 dotnet build tests/GDESPACHO.Servidor.Tests/GDESPACHO.Servidor.Tests.csproj -c Release
 cd tests/GDESPACHO.Servidor.Tests/bin/Release/net48
-mono GDESPACHO.Servidor.Tests.exe
+mono GDESPACHO.Servidor.Tests.exe -class- GDESPACHO.Servidor.Tests.ExitTests
+mono GDESPACHO.Servidor.Tests.exe -class GDESPACHO.Servidor.Tests.ExitTests
