@@ -1,0 +1,24 @@
+using System.Configuration;
+using MySql.Data.MySqlClient;
+
+namespace GDESPACHO.Servidor.Tests
+{
+    /// <summary>Rows the tests write and read straight in MariaDB, with parameters @p0, @p1, ...</summary>
+    static class Db
+    {
+        public static object Scalar(string connectionName, string sql, params object[] values)
+        {
+            // AutoEnlist off: under Mono the test thread carries an ambient transaction that would
+            // hold these rows back from the service until the connection closes.
+            var settings = new MySqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings[connectionName].ConnectionString) { AutoEnlist = false };
+            using (var connection = new MySqlConnection(settings.ConnectionString))
+            using (var command = new MySqlCommand(sql, connection))
+            {
+                for (int i = 0; i < values.Length; i++)
+                    command.Parameters.AddWithValue("@p" + i, values[i]);
+                connection.Open();
+                return command.ExecuteScalar();
+            }
+        }
+    }
+}
