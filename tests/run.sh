@@ -22,8 +22,10 @@ mysql -e "DROP DATABASE IF EXISTS gesdes; DROP DATABASE IF EXISTS sidunea;"
 mysql < db/schema.sql
 
 export DISPLAY=:99
-pgrep -x Xvfb >/dev/null || (Xvfb :99 -screen 0 1024x768x24 >/tmp/xvfb.log 2>&1 &)
-sleep 1
+if [ ! -e /tmp/.X11-unix/X99 ]; then
+    (Xvfb :99 -screen 0 1024x768x24 >/tmp/xvfb.log 2>&1 &)
+    for i in $(seq 30); do [ -e /tmp/.X11-unix/X99 ] && break; sleep 1; done
+fi
 
 dotnet build tests/GDESPACHO.Servidor.Tests/GDESPACHO.Servidor.Tests.csproj -c Release
 cd tests/GDESPACHO.Servidor.Tests/bin/Release/net48

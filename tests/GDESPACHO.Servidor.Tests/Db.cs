@@ -8,8 +8,8 @@ namespace GDESPACHO.Servidor.Tests
     {
         public static object Scalar(string connectionName, string sql, params object[] values)
         {
-            // AutoEnlist off: under Mono the test thread carries an ambient transaction that would
-            // hold these rows back from the service until the connection closes.
+            // AutoEnlist off: the test thread can carry an ambient transaction (seen under Mono) that
+            // would hold these rows back from the service until the connection closes.
             var settings = new MySqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings[connectionName].ConnectionString) { AutoEnlist = false };
             using (var connection = new MySqlConnection(settings.ConnectionString))
             using (var command = new MySqlCommand(sql, connection))

@@ -122,8 +122,18 @@ namespace GDESPACHO.Servidor.Tests
 
         public void Dispose()
         {
+            // The tray icon is taken down while its thread and X connection live: Mono's NotifyIcon
+            // otherwise takes it down again in a finalizer at exit, after the X connection is gone.
             if (!Ended())
-                Form.BeginInvoke(new Action(Application.ExitThread));
+            {
+                Form.BeginInvoke(new Action(() =>
+                {
+                    ((NotifyIcon)typeof(frmDatosServidor).GetField("TrayIcon", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form)).Visible = false;
+                    Form.Dispose();
+                    Application.ExitThread();
+                }));
+                Ended(10000);
+            }
         }
     }
 }

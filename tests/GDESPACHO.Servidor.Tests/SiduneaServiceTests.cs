@@ -15,7 +15,7 @@ namespace GDESPACHO.Servidor.Tests
         }
 
         /// <summary>A new channel for each call: Mono's streamed tcp channel carries one call.</summary>
-        static ISiduneaService service
+        static ISiduneaService Service
         {
             get { return ServerWindow.Sidunea(); }
         }
@@ -31,18 +31,18 @@ namespace GDESPACHO.Servidor.Tests
         [Fact]
         public void ClientsAreNumberedModifiedAndRemovedInMemory()
         {
-            service.InsertarCliente(new Cliente { Nombre = "Ana" });
-            service.InsertarCliente(new Cliente { Nombre = "Luis" });
-            Assert.Equal(new[] { 1, 2 }, service.ObtenerClientes().Select(c => c.IdCliente));
+            Service.InsertarCliente(new Cliente { Nombre = "Ana" });
+            Service.InsertarCliente(new Cliente { Nombre = "Luis" });
+            Assert.Equal(new[] { 1, 2 }, Service.ObtenerClientes().Select(c => c.IdCliente));
 
-            service.ModificarCliente(new Cliente { IdCliente = 2, Nombre = "Luisa", FechaNacimiento = new DateTime(1990, 5, 4) });
-            Cliente luisa = service.ObtenerClientes().Single(c => c.IdCliente == 2);
+            Service.ModificarCliente(new Cliente { IdCliente = 2, Nombre = "Luisa", FechaNacimiento = new DateTime(1990, 5, 4) });
+            Cliente luisa = Service.ObtenerClientes().Single(c => c.IdCliente == 2);
             Assert.Equal("Luisa", luisa.Nombre);
             Assert.Equal(new DateTime(1990, 5, 4), luisa.FechaNacimiento);
 
-            service.EliminarCliente(1);
-            service.EliminarCliente(99);
-            Assert.Equal(new[] { 2 }, service.ObtenerClientes().Select(c => c.IdCliente));
+            Service.EliminarCliente(1);
+            Service.EliminarCliente(99);
+            Assert.Equal(new[] { 2 }, Service.ObtenerClientes().Select(c => c.IdCliente));
         }
 
         [Fact]
@@ -53,14 +53,14 @@ namespace GDESPACHO.Servidor.Tests
                 new object[] { "1234", "56", "79", "Cafe verde", 5.0 },
                 new object[] { "4321", "00", "00", "Te negro", 10.0 });
 
-            Dictionary<string, string> verificadas = service.VerificarPartidas(new Dictionary<string, string> { { "1234.56.78", "" }, { "9999.99.99", "x" } });
+            Dictionary<string, string> verificadas = Service.VerificarPartidas(new Dictionary<string, string> { { "1234.56.78", "" }, { "9999.99.99", "x" } });
             Assert.Equal("Cafe tostado", verificadas["1234.56.78"]);
             Assert.Equal("", verificadas["9999.99.99"]);
 
-            List<tblentara> porCodigo = service.BuscarPartida("1234");
+            List<tblentara> porCodigo = Service.BuscarPartida("1234");
             Assert.Equal(new[] { "Cafe tostado", "Cafe verde" }, porCodigo.Select(p => p.DESPOSARA));
             Assert.Equal(new[] { 12.5, 5.0 }, porCodigo.Select(p => p.I01POSARA));
-            Assert.Equal(new[] { "79" }, service.BuscarDescPartida("verde").Select(p => p.CO3POSARA));
+            Assert.Equal(new[] { "79" }, Service.BuscarDescPartida("verde").Select(p => p.CO3POSARA));
         }
 
         [Fact]
@@ -70,15 +70,15 @@ namespace GDESPACHO.Servidor.Tests
             Rows("tbllocmer", "CVELOCMER,DESLOCMER", new object[] { "AA001", "Deposito aduanero" }, new object[] { "ZF100", "Zona franca" });
             Rows("tblentdoc", "CVEENTDOC,DESENTDOC", new object[] { "FAC", "Factura comercial" }, new object[] { "BL", "Conocimiento de embarque" });
 
-            Assert.True(service.ExistePuerto("  CLARI "));
-            Assert.False(service.ExistePuerto("XXXXX"));
-            Assert.True(service.ExisteLocMercancia(" ZF100 "));
-            Assert.False(service.ExisteLocMercancia("ZF999"));
+            Assert.True(Service.ExistePuerto("  CLARI "));
+            Assert.False(Service.ExistePuerto("XXXXX"));
+            Assert.True(Service.ExisteLocMercancia(" ZF100 "));
+            Assert.False(Service.ExisteLocMercancia("ZF999"));
 
-            Assert.Equal(new[] { "Arica" }, service.BuscarPuerto("ARI").Select(p => p.DESPTOPAI));
-            Assert.Equal(new[] { "ZF100" }, service.BuscarLocMercancia("ZF", false).Select(l => l.CVELOCMER));
-            Assert.Equal(new[] { "Deposito aduanero", "Zona franca" }, service.BuscarLocMercancia("ZF", true).Select(l => l.DESLOCMER));
-            Assert.Equal(new[] { "Factura comercial" }, service.BuscarDocumento("FA").Select(d => d.DESENTDOC));
+            Assert.Equal(new[] { "Arica" }, Service.BuscarPuerto("ARI").Select(p => p.DESPTOPAI));
+            Assert.Equal(new[] { "ZF100" }, Service.BuscarLocMercancia("ZF", false).Select(l => l.CVELOCMER));
+            Assert.Equal(new[] { "Deposito aduanero", "Zona franca" }, Service.BuscarLocMercancia("ZF", true).Select(l => l.DESLOCMER));
+            Assert.Equal(new[] { "Factura comercial" }, Service.BuscarDocumento("FA").Select(d => d.DESENTDOC));
         }
 
         [Fact]
@@ -87,11 +87,11 @@ namespace GDESPACHO.Servidor.Tests
             Rows("tblimpdui", "QRY_ENTIMP,ZON_ENTIMP,NOM_ENTIMP,DI1_ENTIMP,DI2_ENTIMP,CIU_ENTIMP,IDE_ENTIMP",
                 new object[] { "1020304", "Z1", "Importadora Andina", "Calle 1", "Piso 2", "La Paz", "NIT" });
 
-            tblimpdui importador = service.BuscarImportador("1020304");
+            tblimpdui importador = Service.BuscarImportador("1020304");
             Assert.Equal("Importadora Andina", importador.NOMENTIMP);
             Assert.Equal("La Paz", importador.CIUENTIMP);
             Assert.Equal("NIT", importador.IDEENTIMP);
-            Assert.Null(service.BuscarImportador("000"));
+            Assert.Null(Service.BuscarImportador("000"));
         }
 
         [Fact]
@@ -100,8 +100,8 @@ namespace GDESPACHO.Servidor.Tests
             Rows("tblentrcrea", "idRegla,Regla", new object[] { 2, "segunda" }, new object[] { 1, "primera" });
             Rows("tblentrclas", "idRegla,Regla", new object[] { 20, "reexportar" }, new object[] { 10, "reimportar" });
 
-            Assert.Equal(new[] { "primera", "segunda" }, service.ObtenerReglasSidunea().Select(r => r.Regla));
-            Assert.Equal(new[] { "10", "20" }, service.ObtenerReglasRegExt().Select(r => r.IdRegla));
+            Assert.Equal(new[] { "primera", "segunda" }, Service.ObtenerReglasSidunea().Select(r => r.Regla));
+            Assert.Equal(new[] { "10", "20" }, Service.ObtenerReglasRegExt().Select(r => r.IdRegla));
         }
 
         [Fact]
@@ -111,9 +111,9 @@ namespace GDESPACHO.Servidor.Tests
                 new object[] { new DateTime(2026, 1, 1), "01/01/2025", "31/12/2025", 6.86, "SI" });
             Rows("tasaInterbancaria", "VALOR", new object[] { 6.96 }, new object[] { 6.97 });
 
-            Assert.Equal(6.97, service.TasaCambio(new DateTime(2026, 1, 1)));
-            Assert.Equal(6.97, service.TasaCambio(new DateTime(2026, 6, 30)));
-            Assert.Equal(6.86, service.TasaCambio(new DateTime(2025, 6, 15)));
+            Assert.Equal(6.97, Service.TasaCambio(new DateTime(2026, 1, 1)));
+            Assert.Equal(6.97, Service.TasaCambio(new DateTime(2026, 6, 30)));
+            Assert.Equal(6.86, Service.TasaCambio(new DateTime(2025, 6, 15)));
         }
     }
 }
