@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # The test command: installs the Debian packages that are missing, starts MariaDB and loads the
-# schema into fresh gesdes and sidunea databases, starts Xvfb, builds and runs the tests.
+# schema into fresh gesdes and sidunea databases, builds and runs the tests under Xvfb.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 
@@ -21,13 +21,10 @@ fi
 mysql -e "DROP DATABASE IF EXISTS gesdes; DROP DATABASE IF EXISTS sidunea;"
 mysql < db/schema.sql
 
-export DISPLAY=:99
-if [ ! -e /tmp/.X11-unix/X99 ]; then
-    (Xvfb :99 -screen 0 1024x768x24 >/tmp/xvfb.log 2>&1 &)
-    for i in $(seq 30); do [ -e /tmp/.X11-unix/X99 ] && break; sleep 1; done
-fi
-
 dotnet build tests/GDESPACHO.Servidor.Tests/GDESPACHO.Servidor.Tests.csproj -c Release
 cd tests/GDESPACHO.Servidor.Tests/bin/Release/net48
-mono GDESPACHO.Servidor.Tests.exe -class- GDESPACHO.Servidor.Tests.ExitTests
-mono GDESPACHO.Servidor.Tests.exe -class GDESPACHO.Servidor.Tests.ExitTests
+# xvfb-run starts a fresh Xvfb on a free display for each run and waits until it answers (a socket
+# left in /tmp/.X11-unix by an earlier server is no sign of one running); timeout ends a hung run.
+xvfb=(xvfb-run -a -s "-screen 0 1024x768x24" timeout 1200)
+"${xvfb[@]}" mono GDESPACHO.Servidor.Tests.exe -class- GDESPACHO.Servidor.Tests.ExitTests
+"${xvfb[@]}" mono GDESPACHO.Servidor.Tests.exe -class GDESPACHO.Servidor.Tests.ExitTests

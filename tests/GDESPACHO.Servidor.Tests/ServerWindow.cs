@@ -25,17 +25,31 @@ namespace GDESPACHO.Servidor.Tests
         {
             LoadSettings();
             var ready = new ManualResetEventSlim();
+            Exception failure = null;
             ui = new Thread(() =>
             {
-                Form = new frmDatosServidor(false, DatosServidor.ServSoftware, DatosServidor.ServSoftVersion, DatosServidor.ServAcceso);
-                IntPtr handle = Form.Handle;
-                ready.Set();
+                try
+                {
+                    Form = new frmDatosServidor(false, DatosServidor.ServSoftware, DatosServidor.ServSoftVersion, DatosServidor.ServAcceso);
+                    IntPtr handle = Form.Handle;
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                    return;
+                }
+                finally
+                {
+                    ready.Set();
+                }
                 Application.Run(Form);
             });
             ui.SetApartmentState(ApartmentState.STA);
             ui.IsBackground = true;
             ui.Start();
             ready.Wait();
+            if (failure != null)
+                throw new InvalidOperationException("The window could not be made", failure);
         }
 
         public frmDatosServidor Form { get; private set; }
