@@ -8,10 +8,7 @@ namespace GDESPACHO.Servidor.Tests
     {
         public static object Scalar(string connectionName, string sql, params object[] values)
         {
-            // AutoEnlist off: the test thread can carry an ambient transaction (seen under Mono) that
-            // would hold these rows back from the service until the connection closes.
-            var settings = new MySqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings[connectionName].ConnectionString) { AutoEnlist = false };
-            using (var connection = new MySqlConnection(settings.ConnectionString))
+            using (var connection = new MySqlConnection(ConfigurationManager.ConnectionStrings[connectionName].ConnectionString))
             using (var command = new MySqlCommand(sql, connection))
             {
                 for (int i = 0; i < values.Length; i++)

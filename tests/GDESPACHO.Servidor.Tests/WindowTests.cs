@@ -77,6 +77,9 @@ namespace GDESPACHO.Servidor.Tests
             Assert.Equal("Conectado a MySQL, en espera de clientes...", Status());
             Assert.Equal("Detener ", Button());
             Assert.Equal(DateTime.MinValue, ServerWindow.GesDes().fechaActualizacion("ninguna"));
+            // The service made anew leaves no table dates locked (Mono's net.tcp listener leaves a
+            // transaction on the thread that opens it, which a connection would enlist in).
+            Db.Scalar("DBVIGEO", "SET innodb_lock_wait_timeout = 1; UPDATE ultact SET valor = valor WHERE tabla = @p0", Properties.Resources.tabla_importador);
             window.Ui(() => window.Form.Close());
         }
 
