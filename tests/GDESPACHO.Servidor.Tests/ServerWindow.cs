@@ -103,10 +103,14 @@ namespace GDESPACHO.Servidor.Tests
             timer.Start();
         }
 
+        NotifyIcon TrayIcon
+        {
+            get { return (NotifyIcon)typeof(frmDatosServidor).GetField("TrayIcon", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form); }
+        }
+
         public ToolStripItem TrayItem(string name)
         {
-            var trayIcon = (NotifyIcon)typeof(frmDatosServidor).GetField("TrayIcon", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form);
-            return trayIcon.ContextMenuStrip.Items[name];
+            return TrayIcon.ContextMenuStrip.Items[name];
         }
 
         public static T Client<T>(string service)
@@ -142,7 +146,7 @@ namespace GDESPACHO.Servidor.Tests
             {
                 Form.BeginInvoke(new Action(() =>
                 {
-                    ((NotifyIcon)typeof(frmDatosServidor).GetField("TrayIcon", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Form)).Visible = false;
+                    TrayIcon.Visible = false;
                     Form.Dispose();
                     Application.ExitThread();
                 }));
