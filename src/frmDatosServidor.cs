@@ -184,6 +184,7 @@ namespace GDESPACHO.Servidor
                 // state.
                 if (btnIniciar.Text == "Iniciar")
                 {
+                    cadServidor = editIP.Text + ";" + editPuerto.Text;
                     bool conn = this.ConectarServidor(cadServidor);
                     editPuerto.Enabled = false;
                     

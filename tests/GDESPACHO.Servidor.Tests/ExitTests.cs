@@ -18,14 +18,22 @@ namespace GDESPACHO.Servidor.Tests
         }
 
         [Fact]
-        public void SalirYesSavesTheAddressClosesTheHostsAndEnds()
+        public void IniciarTakesTheTypedAddressAndSalirYesSavesItClosesTheHostsAndEnds()
         {
             var configuration = ConfigurationManager.OpenExeConfiguration(Application.ExecutablePath);
             string address = configuration.AppSettings.Settings["ConexionSistema"].Value;
-            configuration.AppSettings.Settings["ConexionSistema"].Value = "localhost;3306";
-            configuration.Save(ConfigurationSaveMode.Modified);
             try
             {
+                window.Ui(() =>
+                {
+                    window.TrayItem("itmConfiguracion").PerformClick();
+                    var iniciar = (Button)window.Form.Controls["btnIniciar"];
+                    iniciar.PerformClick();
+                    window.Form.Controls["editIP"].Text = "localhost";
+                    window.Form.Controls["editPuerto"].Text = "3307";
+                    iniciar.PerformClick();
+                    Assert.Equal("Detener ", iniciar.Text);
+                });
                 window.Form.BeginInvoke(new Action(() =>
                 {
                     ServerWindow.AnswerNextBox("Yes");
@@ -34,7 +42,7 @@ namespace GDESPACHO.Servidor.Tests
 
                 Assert.True(window.Ended(30000), "the window did not end");
                 Assert.True(window.Form.IsDisposed);
-                Assert.Equal(address, ConfigurationManager.OpenExeConfiguration(Application.ExecutablePath).AppSettings.Settings["ConexionSistema"].Value);
+                Assert.Equal("localhost;3307", ConfigurationManager.OpenExeConfiguration(Application.ExecutablePath).AppSettings.Settings["ConexionSistema"].Value);
                 Assert.ThrowsAny<Exception>(() => ServerWindow.GesDes().fechaActualizacion("ninguna"));
                 Assert.ThrowsAny<Exception>(() => ServerWindow.Sidunea().ObtenerClientes());
                 Assert.ThrowsAny<Exception>(() => ServerWindow.Files().GetFile("no-existe.txt"));
