@@ -183,7 +183,6 @@ namespace GDESPACHO.Servidor
             {
                 string msg = "Error: " + ex.ToString();
                 LogManager.GetCurrentClassLogger().Error(msg);
-                DialogResult dr = MessageBox.Show(msg);
             }
             finally
             {
@@ -261,7 +260,7 @@ namespace GDESPACHO.Servidor
                 }
                 catch (Exception ex)
                 {
-                    DialogResult dr = MessageBox.Show("Error: " + ex.ToString());
+                    LogManager.GetCurrentClassLogger().Error("Error: " + ex.ToString());
                 }
                 finally
                 {
@@ -310,7 +309,7 @@ namespace GDESPACHO.Servidor
             }
             catch (Exception ex)
             {
-                DialogResult dr = MessageBox.Show("Error: " + ex.ToString());
+                LogManager.GetCurrentClassLogger().Error("Error: " + ex.ToString());
             }
 
             finally
@@ -371,7 +370,7 @@ namespace GDESPACHO.Servidor
             }
             catch (Exception ex)
             {
-                DialogResult dr = MessageBox.Show("Error: " + ex.ToString());
+                LogManager.GetCurrentClassLogger().Error("Error: " + ex.ToString());
             }
 
             finally
@@ -399,7 +398,7 @@ namespace GDESPACHO.Servidor
             }
             catch (Exception ex)
             {
-                DialogResult dr = MessageBox.Show("Error: " + ex.ToString());
+                LogManager.GetCurrentClassLogger().Error("Error: " + ex.ToString());
             }
 
             finally
@@ -450,7 +449,6 @@ namespace GDESPACHO.Servidor
                 {
                     string msg = "Error: " + ex.ToString();
                     LogManager.GetCurrentClassLogger().Error(msg);
-                    MessageBox.Show(msg);
                 }
                 finally
                 {
@@ -501,7 +499,6 @@ namespace GDESPACHO.Servidor
             {
                 string msg = "Error: " + ex.ToString();
                 LogManager.GetCurrentClassLogger().Error(msg);
-                DialogResult dr = MessageBox.Show(msg);
             }
 
             finally
@@ -562,7 +559,6 @@ namespace GDESPACHO.Servidor
             {
                 string msg = "Error: " + ex.ToString();
                 LogManager.GetCurrentClassLogger().Error(msg);
-                MessageBox.Show(msg);
             }
             finally
             {
@@ -591,7 +587,6 @@ namespace GDESPACHO.Servidor
             {
                 string msg = "Error: " + ex.ToString();
                 LogManager.GetCurrentClassLogger().Error(msg);
-                DialogResult dr = MessageBox.Show(msg);
             }
 
             finally
@@ -634,7 +629,6 @@ namespace GDESPACHO.Servidor
                 {
                     string msg = "Error: " + ex.ToString();
                     LogManager.GetCurrentClassLogger().Error(msg);
-                    MessageBox.Show(msg);
                 }
                 finally
                 {
@@ -684,7 +678,6 @@ namespace GDESPACHO.Servidor
             {
                 string msg = "Error: " + ex.ToString();
                 LogManager.GetCurrentClassLogger().Error(msg);
-                DialogResult dr = MessageBox.Show(msg);
             }
 
             finally
@@ -737,7 +730,6 @@ namespace GDESPACHO.Servidor
             {
                 string msg = "Error: " + ex.ToString();
                 LogManager.GetCurrentClassLogger().Error(msg);
-                MessageBox.Show(msg);
             }
             finally
             {
@@ -763,7 +755,7 @@ namespace GDESPACHO.Servidor
             }
             catch (Exception ex)
             {
-                DialogResult dr = MessageBox.Show("Error: " + ex.ToString());
+                LogManager.GetCurrentClassLogger().Error("Error: " + ex.ToString());
             }
 
             finally
@@ -817,7 +809,6 @@ namespace GDESPACHO.Servidor
             {
                 string msg = "Error: " + ex.ToString();
                 LogManager.GetCurrentClassLogger().Error(msg);
-                DialogResult dr = MessageBox.Show(msg);
             }
 
             finally
@@ -879,7 +870,6 @@ namespace GDESPACHO.Servidor
             {
                 string msg = "Error: " + ex.ToString();
                 LogManager.GetCurrentClassLogger().Error(msg);
-                MessageBox.Show(msg);
             }
 
             finally
@@ -911,7 +901,6 @@ namespace GDESPACHO.Servidor
             {
                 string msg = "Error: " + ex.ToString();
                 LogManager.GetCurrentClassLogger().Error(msg);
-                DialogResult dr = MessageBox.Show(msg);
             }
 
             finally
@@ -939,7 +928,6 @@ namespace GDESPACHO.Servidor
             {
                 string msg = "Error: " + ex.ToString();
                 LogManager.GetCurrentClassLogger().Error(msg);
-                DialogResult dr = MessageBox.Show(msg);
             }
 
             finally
@@ -988,7 +976,6 @@ namespace GDESPACHO.Servidor
                 {
                     string msg = "Error: " + ex.ToString();
                     LogManager.GetCurrentClassLogger().Error(msg);
-                    DialogResult dr = MessageBox.Show(msg);
                 }
 
                 finally
@@ -1041,7 +1028,6 @@ namespace GDESPACHO.Servidor
             {
                 string msg = "Error: " + ex.ToString();
                 LogManager.GetCurrentClassLogger().Error(msg);
-                DialogResult dr = MessageBox.Show(msg);
             }
 
             finally
@@ -1101,7 +1087,6 @@ namespace GDESPACHO.Servidor
             {
                 string msg = "Error: " + ex.ToString();
                 LogManager.GetCurrentClassLogger().Error(msg);
-                MessageBox.Show(msg);
             }
 
             finally
@@ -1130,7 +1115,6 @@ namespace GDESPACHO.Servidor
             {
                 string msg = "Error: " + ex.ToString();
                 LogManager.GetCurrentClassLogger().Error(msg);
-                DialogResult dr = MessageBox.Show(msg);
             }
 
             finally

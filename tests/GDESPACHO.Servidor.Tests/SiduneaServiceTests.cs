@@ -72,6 +72,8 @@ namespace GDESPACHO.Servidor.Tests
 
             Assert.True(Service.ExistePuerto("  CLARI "));
             Assert.False(Service.ExistePuerto("XXXXX"));
+            // An error in the call answers false at once: no box waits on the server
+            Assert.False(Service.ExistePuerto(null));
             Assert.True(Service.ExisteLocMercancia(" ZF100 "));
             Assert.False(Service.ExisteLocMercancia("ZF999"));
 

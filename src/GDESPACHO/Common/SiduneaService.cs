@@ -279,11 +279,9 @@ namespace GDESPACHO.Common
             }
             catch (Exception ex)
             {
-                // Errors are written to the SISTEMA log and also shown in a message box on the
-                // server, which blocks this call until the box is closed.
+                // Errors are written to the SISTEMA log; no box on the server holds up the call.
                 var errorMessage = "Error: " + ex.ToString();
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
-                DialogResult msj = MessageBox.Show(errorMessage);
             }
             finally
             {
@@ -318,7 +316,6 @@ namespace GDESPACHO.Common
             {
                 string errorMessage = "Error: " + ex.ToString();
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
-                var myErr = MessageBox.Show(errorMessage);
             }
             finally
             {
@@ -353,7 +350,6 @@ namespace GDESPACHO.Common
             {
                 string errorMessage = "Error: " + ex.ToString();
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
-                var myErr = MessageBox.Show(errorMessage);
             }
             finally
             {
@@ -415,7 +411,6 @@ namespace GDESPACHO.Common
             {
                 var errorMessage = string.Format(GDESPACHO.Servidor.Properties.Resources.errorgenerico, ex.Message);
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
-                var myErr = MessageBox.Show(errorMessage);
             }
             finally
             {
@@ -450,7 +445,6 @@ namespace GDESPACHO.Common
             {
                 string errorMessage = "Error: " + e.ToString();
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
-                var myErr = MessageBox.Show(errorMessage);
 
             }
             finally
@@ -513,7 +507,6 @@ namespace GDESPACHO.Common
             {
                 var errorMessage = "Error: " + ex.ToString();
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
-                DialogResult msj = MessageBox.Show(errorMessage);
 
             }
             finally
@@ -558,7 +551,6 @@ namespace GDESPACHO.Common
             {
                 var errorMessage = "Error: " + ex.ToString();
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
-                var myErr = MessageBox.Show(errorMessage);
             }
             finally
             {
@@ -603,7 +595,6 @@ namespace GDESPACHO.Common
             {
                 var errorMessage = string.Format(GDESPACHO.Servidor.Properties.Resources.errorgenerico, ex.Message);
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
-                var myErr = MessageBox.Show(errorMessage);
             }
             finally
             {
@@ -730,7 +721,6 @@ namespace GDESPACHO.Common
             {
                 var errorMessage = string.Format(GDESPACHO.Servidor.Properties.Resources.errorgenerico, ex.Message);
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
-                var myErr = MessageBox.Show(errorMessage);
             }
             finally
             {
@@ -793,7 +783,6 @@ namespace GDESPACHO.Common
             {
                 var errorMessage = string.Format(GDESPACHO.Servidor.Properties.Resources.errorgenerico, ex.Message);
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
-                var myErr = MessageBox.Show(errorMessage);
             }
             finally
             {
@@ -845,7 +834,6 @@ namespace GDESPACHO.Common
             {
                 var errorMessage = string.Format(GDESPACHO.Servidor.Properties.Resources.errorgenerico, ex.Message);
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
-                MessageBox.Show(errorMessage);
             }
             finally
             {
@@ -896,7 +884,6 @@ namespace GDESPACHO.Common
             {
                 var errorMessage = string.Format(GDESPACHO.Servidor.Properties.Resources.errorgenerico, ex.Message);
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
-                MessageBox.Show(errorMessage);
             }
             finally
             {
@@ -957,7 +944,6 @@ namespace GDESPACHO.Common
             {
                 var errorMessage = string.Format(GDESPACHO.Servidor.Properties.Resources.errorgenerico, ex.Message);
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
-                MessageBox.Show(errorMessage);
             }
             finally
             {
