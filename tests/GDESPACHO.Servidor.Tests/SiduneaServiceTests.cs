@@ -60,6 +60,9 @@ namespace GDESPACHO.Servidor.Tests
             List<tblentara> porCodigo = Service.BuscarPartida("1234");
             Assert.Equal(new[] { "Cafe tostado", "Cafe verde" }, porCodigo.Select(p => p.DESPOSARA));
             Assert.Equal(new[] { 12.5, 5.0 }, porCodigo.Select(p => p.I01POSARA));
+            // A full code with its separators finds its item; a code cut short in its third part, the items of its first two
+            Assert.Equal(new[] { "Cafe tostado" }, Service.BuscarPartida("1234.56.78").Select(p => p.DESPOSARA));
+            Assert.Equal(new[] { "Cafe tostado", "Cafe verde" }, Service.BuscarPartida("1234.56.7").Select(p => p.DESPOSARA));
             Assert.Equal(new[] { "79" }, Service.BuscarDescPartida("verde").Select(p => p.CO3POSARA));
         }
 

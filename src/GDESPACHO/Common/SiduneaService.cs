@@ -645,9 +645,10 @@ namespace GDESPACHO.Common
 
         /// <summary>
         /// The length of the search text picks the query. Up to 8 characters gives a LIKE match on
-        /// COD_POSARA only. From 9 to 61 characters gives an exact match on the first four
-        /// characters and on everything after them as CO2_POSARA. Longer text is split into 4, 2
-        /// and the rest, skipping the characters at positions 4 and 7. Returns null on any error.
+        /// COD_POSARA only. 9 characters give an exact match on the first four characters and on
+        /// the two after the separator as CO2_POSARA. A full code of 10 characters or more is split
+        /// into 4, 2 and the rest, skipping the separators at positions 4 and 7; for example,
+        /// "1234.56.78" gives "1234", "56" and "78". Returns null on any error.
         /// </summary>
         public List<tblentara> BuscarPartida(string numPartida)
         {
@@ -664,12 +665,12 @@ namespace GDESPACHO.Common
                     consultaSQL = "select COD_POSARA, CO2_POSARA, CO3_POSARA, DES_POSARA, I01_POSARA from tblentara where COD_POSARA LIKE @numPartida order by DES_POSARA";
                     cmd.Parameters.AddWithValue("@numPartida", "%" + numPartida + "%");
                 }
-                else if (numPartida.Length <= 61) //Parcial: 61
+                else if (numPartida.Length < 10) //Parcial: 9
                 {
                     consultaSQL = "SELECT COD_POSARA, CO2_POSARA, CO3_POSARA, DES_POSARA, I01_POSARA " +
                         "FROM tblentara where COD_POSARA = @codPosara AND CO2_POSARA = @co2Posara order by DES_POSARA";
                     cmd.Parameters.AddWithValue("@codPosara", numPartida.Substring(0, 4));
-                    cmd.Parameters.AddWithValue("@co2Posara", numPartida.Substring(4));
+                    cmd.Parameters.AddWithValue("@co2Posara", numPartida.Substring(5, 2));
                 }
                 else //Partida completa
                 {
