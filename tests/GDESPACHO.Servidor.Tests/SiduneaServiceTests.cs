@@ -51,7 +51,8 @@ namespace GDESPACHO.Servidor.Tests
             Rows("tblentara", "COD_POSARA,CO2_POSARA,CO3_POSARA,DES_POSARA,I01_POSARA",
                 new object[] { "1234", "56", "78", "Cafe tostado", 12.5 },
                 new object[] { "1234", "56", "79", "Cafe verde", 5.0 },
-                new object[] { "4321", "00", "00", "Te negro", 10.0 });
+                new object[] { "4321", "00", "00", "Te negro", 10.0 },
+                new object[] { "4321", "00", "01", "Te verde", DBNull.Value });
 
             Dictionary<string, string> verificadas = Service.VerificarPartidas(new Dictionary<string, string> { { "1234.56.78", "" }, { "9999.99.99", "x" } });
             Assert.Equal("Cafe tostado", verificadas["1234.56.78"]);
@@ -63,7 +64,10 @@ namespace GDESPACHO.Servidor.Tests
             // A full code with its separators finds its item; a code cut short in its third part, the items of its first two
             Assert.Equal(new[] { "Cafe tostado" }, Service.BuscarPartida("1234.56.78").Select(p => p.DESPOSARA));
             Assert.Equal(new[] { "Cafe tostado", "Cafe verde" }, Service.BuscarPartida("1234.56.7").Select(p => p.DESPOSARA));
-            Assert.Equal(new[] { "79" }, Service.BuscarDescPartida("verde").Select(p => p.CO3POSARA));
+            Assert.Equal(new[] { "79" }, Service.BuscarDescPartida("Cafe verde").Select(p => p.CO3POSARA));
+            // An item with no rate is found with a rate of 0
+            Assert.Equal(new[] { 10.0, 0.0 }, Service.BuscarPartida("4321").Select(p => p.I01POSARA));
+            Assert.Equal(new[] { 10.0, 0.0 }, Service.BuscarDescPartida("Te ").Select(p => p.I01POSARA));
         }
 
         [Fact]

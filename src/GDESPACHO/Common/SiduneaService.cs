@@ -707,7 +707,7 @@ namespace GDESPACHO.Common
                         compareString = rdr.IsDBNull(3) ? "" : rdr.GetString(3);
                         tablaPartida.DESPOSARA = compareString;
 
-                        compareString = rdr.IsDBNull(4) ? "" : rdr.GetString(4);
+                        compareString = rdr.IsDBNull(4) ? "0" : rdr.GetString(4);
                         tablaPartida.I01POSARA = Convert.ToDouble(compareString);
 
 
@@ -768,7 +768,7 @@ namespace GDESPACHO.Common
                         compareString = rdr.IsDBNull(3) ? "" : rdr.GetString(3);
                         tablaPartida.DESPOSARA = compareString;
 
-                        compareString = rdr.IsDBNull(4) ? "" : rdr.GetString(4);
+                        compareString = rdr.IsDBNull(4) ? "0" : rdr.GetString(4);
                         tablaPartida.I01POSARA = Convert.ToDouble(compareString);
 
 
