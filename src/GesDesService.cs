@@ -42,7 +42,7 @@ namespace GDESPACHO.Servidor
         static string verificarFormulario = "SELECT id FROM formulario WHERE id = @idFormulario;";
         static string insertarFormulario = @"INSERT INTO formulario (referencia, fecha, importador, proveedor, dav, fdm, dui, docs, sicoin, docssicoin) 
 												 VALUES (@referencia, @fecha, @importador, @proveedor, @dav, @fdm, @dui, @docs, @sicoin, @docssicoin);";
-        static string actualizarFormulario = "UPDATE formulario SET referencia = @referencia, fecha = @fecha, importador = @importador, proveedor = @proveedor, dav = @dav, fdm = @fdm, dui = @dui, docs = @docs, sicoin = @sicoin WHERE id = @id;";
+        static string actualizarFormulario = "UPDATE formulario SET referencia = @referencia, fecha = @fecha, importador = @importador, proveedor = @proveedor, dav = @dav, fdm = @fdm, dui = @dui, docs = @docs, sicoin = @sicoin, docssicoin = @docssicoin WHERE id = @id;";
         static string eliminarFormulario = "DELETE FROM formulario WHERE id = @id;";
         static string buscarFormularioQuery = @"SELECT id, referencia, fecha, importador, proveedor FROM formulario WHERE referencia LIKE @buscar ORDER BY referencia;";
         static string buscarFormularioImpQuery = @"SELECT id, formulario.referencia, fecha, NOMENTIMP AS importador, proveedor FROM formulario INNER JOIN tblentimp ON formulario.importador=tblentimp.CVEENTIMP WHERE NOMENTIMP LIKE @buscar ORDER BY referencia;";

@@ -112,8 +112,10 @@ namespace GDESPACHO.Servidor.Tests
             Assert.Equal(nombreImportador, service.BuscarFormulario(nombreImportador, 1).Single().importador);
             Assert.Equal(nombreProveedor, service.BuscarFormulario(nombreProveedor, 2).Single().proveedor);
 
-            Assert.True(service.ModificarFormulario(new formulario { id = (int)id, referencia = referencia + "-B", fecha = new DateTime(2026, 3, 2), importador = importador, proveedor = proveedor.ToString(), dav = dav }));
+            byte[] docssicoin = { 9, 8, 7 };
+            Assert.True(service.ModificarFormulario(new formulario { id = (int)id, referencia = referencia + "-B", fecha = new DateTime(2026, 3, 2), importador = importador, proveedor = proveedor.ToString(), dav = dav, docssicoin = docssicoin }));
             Assert.Equal(new DateTime(2026, 3, 2), service.BuscarFormulario(referencia + "-B", 0).Single().fecha);
+            Assert.Equal(docssicoin, service.RecuperarFormulario((int)id).docssicoin);
 
             Assert.True(service.EliminarFormulario((int)id));
             Assert.Empty(service.BuscarFormulario(referencia, 0));
