@@ -65,21 +65,18 @@ namespace GDESPACHO.Servidor
 
             SymmetricAlgorithm symmetricAlgorithm = encryptedXml.GetDecryptionKey(encryptedData, encryptedData.EncryptionMethod.KeyAlgorithm);
 
-            if (AesKeys.ContainsKey(encryptedData.Id))
+            // The add itself is the check, so two requests with the same id on two threads cannot both pass
+            if (!AesKeys.TryAdd(encryptedData.Id, symmetricAlgorithm.Key))
             {
                 throw new SecurityException("ReplayAttack");
             }
 
-            var r = AesKeys.TryAdd(encryptedData.Id, symmetricAlgorithm.Key);
-
             var hashKey = CryptoHelper.ComputeHash(symmetricAlgorithm.Key, HashType.SHA256);
 
-            if (AesBannedKeys.ContainsKey(hashKey))
+            if (!AesBannedKeys.TryAdd(hashKey, DateTime.Now.AddMilliseconds(600000)))
             {
                 throw new SecurityException("CheckAttempts");
             }
-
-            var r2 = AesBannedKeys.TryAdd(hashKey, DateTime.Now.AddMilliseconds(600000));
 
             encryptedXml.DecryptDocument();
 
