@@ -21,7 +21,7 @@ namespace GDESPACHO.Servidor
     {
         public static int AesBannedKeysExpiresTimeSpan;
 
-        public static int AesBannedKeysCheckExpiresTimeSpan;
+        public static int AesBannedKeysCheckExpiresTimeSpan = 60000;
 
         private static ConcurrentDictionary<string, DateTime> AesBannedKeys { get; set; }
 
@@ -30,12 +30,14 @@ namespace GDESPACHO.Servidor
         {
             AesBannedKeys = new ConcurrentDictionary<string, DateTime>();
             timer.Elapsed += new ElapsedEventHandler(timer_Elapsed);
+            timer.Interval = AesBannedKeysCheckExpiresTimeSpan;
+            timer.Start();
         }
 
         private static void timer_Elapsed(object sender, ElapsedEventArgs e)
         {
             var dictionary = AesBannedKeys;
-            var ks = dictionary.Where(a => a.Value > DateTime.Now).Select(s => s.Key).ToArray();
+            var ks = dictionary.Where(a => a.Value < DateTime.Now).Select(s => s.Key).ToArray();
 
             foreach (var k in ks)
             {

@@ -1,12 +1,15 @@
 using System;
+using System.Collections.Concurrent;
 using System.Configuration;
 using System.IO;
+using System.Reflection;
 using System.Security;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Configuration;
 using System.Text;
+using System.Threading;
 using System.Xml;
 using GDESPACHO.Common;
 using Xunit;
@@ -102,6 +105,31 @@ namespace GDESPACHO.Servidor.Tests
             string decrypted = Encoding.UTF8.GetString(new EncryptedXml().DecryptData(responseData, aes));
             Assert.Contains("<tasa>6.96</tasa>", decrypted);
             Assert.Contains("urn:respuesta", decrypted);
+        }
+
+        [Fact]
+        public void TheCleanupTimerLiftsExpiredKeyBansAndKeepsTheOthers()
+        {
+            var bans = (ConcurrentDictionary<string, DateTime>)typeof(ServerCryptographer).GetProperty("AesBannedKeys", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            var timer = (System.Timers.Timer)typeof(ServerCryptographer).GetField("timer", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            string expired = Guid.NewGuid().ToString(), standing = Guid.NewGuid().ToString();
+            bans[expired] = DateTime.Now.AddMinutes(-1);
+            bans[standing] = DateTime.Now.AddMinutes(10);
+
+            // The timer runs at its own interval; here it is made short enough to wait for
+            double interval = timer.Interval;
+            timer.Interval = 50;
+            try
+            {
+                for (int i = 0; i < 40 && bans.ContainsKey(expired); i++)
+                    Thread.Sleep(50);
+            }
+            finally
+            {
+                timer.Interval = interval;
+            }
+            Assert.False(bans.ContainsKey(expired));
+            Assert.True(bans.ContainsKey(standing));
         }
 
         [Fact]
