@@ -261,6 +261,7 @@ namespace GDESPACHO.Servidor
                 catch (Exception ex)
                 {
                     LogManager.GetCurrentClassLogger().Error("Error: " + ex.ToString());
+                    listaImportadores.Clear();
                 }
                 finally
                 {
@@ -449,6 +450,7 @@ namespace GDESPACHO.Servidor
                 {
                     string msg = "Error: " + ex.ToString();
                     LogManager.GetCurrentClassLogger().Error(msg);
+                    listaProveedores.Clear();
                 }
                 finally
                 {
@@ -629,6 +631,7 @@ namespace GDESPACHO.Servidor
                 {
                     string msg = "Error: " + ex.ToString();
                     LogManager.GetCurrentClassLogger().Error(msg);
+                    listaFormularios.Clear();
                 }
                 finally
                 {
@@ -976,6 +979,7 @@ namespace GDESPACHO.Servidor
                 {
                     string msg = "Error: " + ex.ToString();
                     LogManager.GetCurrentClassLogger().Error(msg);
+                    listaDeclarantes.Clear();
                 }
 
                 finally

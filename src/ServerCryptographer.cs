@@ -128,6 +128,7 @@ namespace GDESPACHO.Servidor
             encryptedData.Id = keyId;
 
             EncryptedXml.ReplaceElement(elementToEncryptData, encryptedData, false);
+            aesCryptoServiceProvider.Dispose();
         }
 
         public static ArraySegment<byte> EncryptBuffer(ArraySegment<byte> buffer, BufferManager bufferManager, int messageOffset, string elementToEncrypt = "s:Envelope")

@@ -186,7 +186,7 @@ namespace GDESPACHO.Servidor
                 {
                     cadServidor = editIP.Text + ";" + editPuerto.Text;
                     bool conn = this.ConectarServidor(cadServidor);
-                    editPuerto.Enabled = false;
+                    editPuerto.Enabled = !conn;
                     
                  
                 }

@@ -40,6 +40,7 @@ namespace GDESPACHO.Servidor
 				{
 					components.Dispose();
 				}
+				MyTimer.Dispose();
 			}
 			base.Dispose( disposing );
 		}

@@ -525,7 +525,7 @@ namespace GDESPACHO.Common
         {
             // The rules are loaded from the database once and then served from the static list for
             // the life of the process. An empty table causes a new query on every call. Rows read
-            // before an error stay in the list and are returned from then on.
+            // before an error are dropped, so the next call reads them all again.
             if (listaReglasSidunea.Count > 0) return listaReglasSidunea;
 
             try
@@ -551,6 +551,7 @@ namespace GDESPACHO.Common
             {
                 var errorMessage = "Error: " + ex.ToString();
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
+                listaReglasSidunea.Clear();
             }
             finally
             {
@@ -568,7 +569,7 @@ namespace GDESPACHO.Common
         public List<ReglaSidunea> ObtenerReglasRegExt()
         {
             // Same caching as ObtenerReglasSidunea, over tblentrclas. A partially filled list
-            // after an error is kept and no longer reloaded.
+            // after an error is dropped and read again on the next call.
             if (listaReglasRegExt.Count > 0) return listaReglasRegExt;
 
             try
@@ -595,6 +596,7 @@ namespace GDESPACHO.Common
             {
                 var errorMessage = string.Format(GDESPACHO.Servidor.Properties.Resources.errorgenerico, ex.Message);
                 LogManager.GetLogger("SISTEMA").Error(errorMessage);
+                listaReglasRegExt.Clear();
             }
             finally
             {
@@ -615,10 +617,11 @@ namespace GDESPACHO.Common
         /// <param name="vPath">Archivo descargado</param>
         protected void SendFileRequested(string vPath)
         {
-            // The field is read twice, so a handler removed between the check and the call is
-            // still invoked once.
-            if (fileRequestedEvent != null)
-                fileRequestedEvent(this, new FileEventArgs(vPath));
+            // The field is read once, so a handler removed by another thread between the check
+            // and the call cannot leave a null to call.
+            FileEventHandler handler = fileRequestedEvent;
+            if (handler != null)
+                handler(this, new FileEventArgs(vPath));
         }
 
         /// <summary>
@@ -627,8 +630,9 @@ namespace GDESPACHO.Common
         /// <param name="vPath">Archivo cargado</param>
         protected void SendFileUploaded(string vPath)
         {
-            if (fileUploadedEvent != null)
-                fileUploadedEvent(this, new FileEventArgs(vPath));
+            FileEventHandler handler = fileUploadedEvent;
+            if (handler != null)
+                handler(this, new FileEventArgs(vPath));
         }
 
         /// <summary>
@@ -637,8 +641,9 @@ namespace GDESPACHO.Common
         /// <param name="vPath">Archivo eliminado</param>
         protected void SendFileDeleted(string vPath)
         {
-            if (fileDeletedEvent != null)
-                fileDeletedEvent(this, new FileEventArgs(vPath));
+            FileEventHandler handler = fileDeletedEvent;
+            if (handler != null)
+                handler(this, new FileEventArgs(vPath));
         }
 
         #endregion Utilidades
