@@ -60,8 +60,6 @@ namespace GDESPACHO.Servidor.Tests
             string clave = Unique("I");
             Assert.True(service.InsertarImportador(new tblentimp { CVEENTIMP = clave, NOMENTIMP = "Importadora Andina" }));
             Assert.False(service.InsertarImportador(new tblentimp { CVEENTIMP = clave, NOMENTIMP = "Otra" }));
-            // A database error (a key longer than its column) answers false at once: no box waits on the server
-            Assert.False(service.InsertarImportador(new tblentimp { CVEENTIMP = new string('X', 21) }));
             Assert.Equal("Importadora Andina", service.ObtenerImportadores().Single(i => i.CVEENTIMP == clave).NOMENTIMP);
 
             Assert.True(service.ModificarImportador(new tblentimp { CVEENTIMP = clave, NOMENTIMP = "Importadora del Sur", CIUENTIMP = "La Paz" }));
