@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.ServiceModel;
 using System.ServiceModel.Configuration;
 using System.Threading;
@@ -118,7 +119,41 @@ namespace GDESPACHO.Servidor.Tests
             var group = ServiceModelSectionGroup.GetSectionGroup(ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None));
             ServiceEndpointElement endpoint = group.Services.Services[service].Endpoints[0];
             var binding = new NetTcpBinding(endpoint.BindingConfiguration);
-            return ChannelFactory<T>.CreateChannel(binding, new EndpointAddress(endpoint.Address));
+            return Opened(() => ChannelFactory<T>.CreateChannel(binding, new EndpointAddress(endpoint.Address)));
+        }
+
+        /// <summary>
+        /// A client channel, opened. Mono's tcp listener can pass over a new connection (one that
+        /// comes from the port of an earlier one it still holds, as a closed client's port on
+        /// loopback soon is), which then waits for ever: the channel is opened on a thread of its
+        /// own, and one that has not opened after five seconds is left and made again.
+        /// </summary>
+        static T Opened<T>(Func<T> make)
+        {
+            while (true)
+            {
+                var channel = (ICommunicationObject)make();
+                ExceptionDispatchInfo failure = null;
+                var open = new Thread(() =>
+                {
+                    try
+                    {
+                        channel.Open();
+                    }
+                    catch (Exception ex)
+                    {
+                        failure = ExceptionDispatchInfo.Capture(ex);
+                    }
+                });
+                open.IsBackground = true;
+                open.Start();
+                if (open.Join(5000))
+                {
+                    if (failure != null)
+                        failure.Throw();
+                    return (T)channel;
+                }
+            }
         }
 
         public static IGESDESService GesDes()
@@ -129,13 +164,13 @@ namespace GDESPACHO.Servidor.Tests
         public static ISiduneaService Sidunea()
         {
             var binding = new NetTcpBinding(SecurityMode.None) { TransferMode = TransferMode.Streamed, MaxReceivedMessageSize = 20480000 };
-            return ChannelFactory<ISiduneaService>.CreateChannel(binding, new EndpointAddress("net.tcp://" + ConfigurationManager.AppSettings["DatosServidor"] + "/sidunea"));
+            return Opened(() => ChannelFactory<ISiduneaService>.CreateChannel(binding, new EndpointAddress("net.tcp://" + ConfigurationManager.AppSettings["DatosServidor"] + "/sidunea")));
         }
 
         public static IFileRepositoryService Files()
         {
             var binding = new NetTcpBinding(SecurityMode.Transport);
-            return ChannelFactory<IFileRepositoryService>.CreateChannel(binding, new EndpointAddress("net.tcp://" + ConfigurationManager.AppSettings[Constants.K_MACHINE] + "/file"));
+            return Opened(() => ChannelFactory<IFileRepositoryService>.CreateChannel(binding, new EndpointAddress("net.tcp://" + ConfigurationManager.AppSettings[Constants.K_MACHINE] + "/file")));
         }
 
         public void Dispose()
