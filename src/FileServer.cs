@@ -23,10 +23,10 @@ namespace GDESPACHO.Servidor
             binding.Security.Mode = SecurityMode.Transport;
             binding.Security.Transport.ClientCredentialType = TcpClientCredentialType.Windows;
 
-            System.Configuration.Configuration systemConfigurationManager =
+            System.Configuration.Configuration configuration =
                 ConfigurationManager.OpenExeConfiguration(System.Windows.Forms.Application.ExecutablePath);
 
-            String path_tcpIp = "net.tcp://" + systemConfigurationManager.AppSettings.Settings[Constants.K_MACHINE].Value + "/file";
+            String path_tcpIp = "net.tcp://" + configuration.AppSettings.Settings[Constants.K_MACHINE].Value + "/file";
 
             var baseAddress = new Uri(path_tcpIp);
             host = new ServiceHost(new FileRepositoryService { Path = Constants.PATH_FILE }, baseAddress);
@@ -48,7 +48,7 @@ namespace GDESPACHO.Servidor
             {
                 string text = string.Format("Error: {0}.", e.Message);
                 Log.Instance.Error(text);
-                DialogResult result = MessageBox.Show(text);
+                MessageBox.Show(text);
             }
         }
 

@@ -71,7 +71,7 @@ namespace GDESPACHO.Servidor {
             {
                 string Mensaje = "GDESPACHO.Servidor.exe. Excepcion: " + ex.ToString();
                 Log.Instance.Error(Mensaje);
-                DialogResult ds = MessageBox.Show(Mensaje);
+                MessageBox.Show(Mensaje);
             }
         }
 

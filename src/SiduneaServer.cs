@@ -45,17 +45,15 @@ namespace GDESPACHO.Servidor
                 xmlQuotas.MaxDepth = 64;
                 xmlQuotas.MaxNameTableCharCount = 16384;
 
-                binding.GetType().GetProperty("ReaderQuotas")
-                            .SetValue(binding, xmlQuotas, null);
+                binding.ReaderQuotas = xmlQuotas;
                 
                 binding.Security.Mode = SecurityMode.None;
 
-                System.Configuration.Configuration systemwebServerConfigurationManager =
+                System.Configuration.Configuration configuration =
                 ConfigurationManager.OpenExeConfiguration(System.Windows.Forms.Application.ExecutablePath);
 
-                String path_tcpIp = "net.tcp://" + systemwebServerConfigurationManager.AppSettings.Settings["DatosServidor"].Value + "/sidunea";
+                String path_tcpIp = "net.tcp://" + configuration.AppSettings.Settings["DatosServidor"].Value + "/sidunea";
 
-                EndpointAddress EndPoint_Acceso = new EndpointAddress(path_tcpIp);
                 Uri baseAddress = new Uri(path_tcpIp);
                 
                 SiduneaService sService = new SiduneaService();
@@ -89,7 +87,7 @@ namespace GDESPACHO.Servidor
             {                
                 string text = string.Format("Error: {0}.", e.Message);
                 Log.Instance.Error(text);
-                DialogResult result = MessageBox.Show(text);
+                MessageBox.Show(text);
 
                 
             }
