@@ -4,7 +4,6 @@ using System.Net;
 using System.Threading;
 using System.Configuration;
 using System.ServiceModel;
-using GDESPACHO.Data;
 using NLog;
 using MySql.Data.MySqlClient;
 
@@ -112,9 +111,6 @@ namespace GDESPACHO.Servidor
                     mysqlOk = Conexion.isConnectedToMySql();
                 if (true == mysqlOk)
                 {
-                    var a = new rdAppEntities();
-                    var b = new rdServiciosEntities();
-                    var d = new rdServiciosEntities1();
                     host = new ServiceHost(new GESDESService());
                     host.Open();
                     hostInfo = new ServiceHost(typeof(ServerInfoService));
@@ -122,7 +118,6 @@ namespace GDESPACHO.Servidor
                     SiduneaServer.Start();
                     FileServer.Start();
                     // Si se ha llegado aquí, no ha habido excepciones
-                    string cadConnStr = @"data source=" + cadServidor + @";Port=3306;charset=latin1;persist Security Info=True;user id=root;password=<password>;Allow Zero Datetime=True;";
                     imgError.Image = global::GDESPACHO.Servidor.Properties.Resources.Sinc1_ico_16;
                     etiError.Text = "Conectado a MySQL, en espera de clientes...";
                     btnIniciar.Text = "Detener ";
