@@ -66,10 +66,10 @@ namespace GDESPACHO.Servidor
         public GESDESService()
         {
             DateTime dtInicial = DateTime.MinValue;
-            bool a = actuaTabla(dtInicial, Resources.tabla_importador);
-            bool b = actuaTabla(dtInicial, Resources.tabla_proveedor);
-            bool c = actuaTabla(dtInicial, Resources.tabla_formulario);
-            bool d = actuaTabla(dtInicial, Resources.tabla_declarante);
+            actuaTabla(dtInicial, Resources.tabla_importador);
+            actuaTabla(dtInicial, Resources.tabla_proveedor);
+            actuaTabla(dtInicial, Resources.tabla_formulario);
+            actuaTabla(dtInicial, Resources.tabla_declarante);
         }
 
         #region Listas en el Servidor
@@ -155,10 +155,9 @@ namespace GDESPACHO.Servidor
                 {
                     cmd.CommandText = "SELECT NOW();";
                     dtFecha = Convert.ToDateTime(cmd.ExecuteScalar());
-                    string q = "INSERT INTO ultact (tabla, valor) VALUES (@tabla, @fecha);";
-                    cmd.CommandText = q;
+                    cmd.CommandText = "INSERT INTO ultact (tabla, valor) VALUES (@tabla, @fecha);";
                     cmd.Parameters.Add("@fecha", MySqlDbType.Datetime).Value = dtFecha;
-                    int i = cmd.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
                 }
                 else
                     dtFecha = Convert.ToDateTime(scalar);
@@ -303,7 +302,7 @@ namespace GDESPACHO.Servidor
                     MySqlParameter p12 = cmd.Parameters.AddWithValue("@FAXENTIMP", c.FAXENTIMP);
                     MySqlParameter p13 = cmd.Parameters.AddWithValue("@EMAENTIMP", c.EMAENTIMP);
 
-                    int i = cmd.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
                     listaImportadores.Add(c);
                     return true;
                 }
@@ -349,7 +348,7 @@ namespace GDESPACHO.Servidor
                     MySqlParameter p12 = cmd.Parameters.AddWithValue("@FAXENTIMP", impLocal.FAXENTIMP);
                     MySqlParameter p13 = cmd.Parameters.AddWithValue("@EMAENTIMP", impLocal.EMAENTIMP);
 
-                    int i = cmd.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
                     tblentimp impEnLista = listaImportadores.Where(importador => importador.CVEENTIMP == impLocal.CVEENTIMP).FirstOrDefault();
                     if (impEnLista != null)
                     {
@@ -390,7 +389,7 @@ namespace GDESPACHO.Servidor
                 cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = eliminarImportador;
                 MySqlParameter p = cmd.Parameters.AddWithValue("@CVEENTIMP", idLocal);
-                int i = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 tblentimp impEnLista = listaImportadores.Where(importador => importador.CVEENTIMP == idLocal).FirstOrDefault();
                 if (impEnLista != null)
                     listaImportadores.Remove(impEnLista);  //elimina el importador de la lista
@@ -489,7 +488,7 @@ namespace GDESPACHO.Servidor
                     MySqlParameter p10 = cmd.Parameters.AddWithValue("@FAXENTPRV", p.FAXENTPRV);
                     MySqlParameter p11 = cmd.Parameters.AddWithValue("@EMAENTPRV", p.EMAENTPRV);
 
-                    int i = cmd.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
 
                     long lastid = cmd.LastInsertedId;
                     p.CVEENTPRV = (int)lastid;
@@ -537,7 +536,7 @@ namespace GDESPACHO.Servidor
                     MySqlParameter p10 = cmd.Parameters.AddWithValue("@FAXENTPRV", proveedorLocal.FAXENTPRV);
                     MySqlParameter p11 = cmd.Parameters.AddWithValue("@EMAENTPRV", proveedorLocal.EMAENTPRV);
 
-                    int i = cmd.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
 
                     tblentprv provEnLista = listaProveedores.Where(proveedor => proveedor.CVEENTPRV == proveedorLocal.CVEENTPRV).FirstOrDefault();
                     if (provEnLista != null)
@@ -578,7 +577,7 @@ namespace GDESPACHO.Servidor
                 cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = eliminarProveedor;
                 MySqlParameter p = cmd.Parameters.AddWithValue("@CVEENTPRV", idLocal);
-                int i = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 tblentprv provEnLista = listaProveedores.Where(proveedor => proveedor.CVEENTPRV == idLocal).FirstOrDefault();
                 if (provEnLista != null)
                     listaProveedores.Remove(provEnLista);  //elimina el proveedor de la lista
@@ -669,7 +668,7 @@ namespace GDESPACHO.Servidor
                     MySqlParameter p10 = cmd.Parameters.AddWithValue("@sicoin", p.sicoin);
                     MySqlParameter p11 = cmd.Parameters.AddWithValue("@docssicoin", p.docssicoin);
 
-                    int i = cmd.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
 
                     long lastid = cmd.LastInsertedId;
                     p.id = (int)lastid;
@@ -716,15 +715,15 @@ namespace GDESPACHO.Servidor
                     MySqlParameter p10 = cmd.Parameters.AddWithValue("@sicoin", formularioLocal.sicoin);
                     MySqlParameter p11 = cmd.Parameters.AddWithValue("@docssicoin", formularioLocal.docssicoin);
 
-                    int i = cmd.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
 
-                    formulario provEnLista = listaFormularios.Where(formulario => formulario.id == formularioLocal.id).FirstOrDefault();
-                    if (provEnLista != null)
+                    formulario formEnLista = listaFormularios.Where(formulario => formulario.id == formularioLocal.id).FirstOrDefault();
+                    if (formEnLista != null)
                     {
-                        provEnLista.referencia = formularioLocal.referencia;
-                        provEnLista.fecha = formularioLocal.fecha;
-                        provEnLista.importador = formularioLocal.importador;
-                        provEnLista.proveedor = formularioLocal.proveedor;
+                        formEnLista.referencia = formularioLocal.referencia;
+                        formEnLista.fecha = formularioLocal.fecha;
+                        formEnLista.importador = formularioLocal.importador;
+                        formEnLista.proveedor = formularioLocal.proveedor;
                     }
                     return true;
                 }
@@ -749,10 +748,10 @@ namespace GDESPACHO.Servidor
                 cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = eliminarFormulario;
                 MySqlParameter p = cmd.Parameters.AddWithValue("@id", idLocal);
-                int i = cmd.ExecuteNonQuery();
-                formulario provEnLista = listaFormularios.Where(formulario => formulario.id == idLocal).FirstOrDefault();
-                if (provEnLista != null)
-                    listaFormularios.Remove(provEnLista);  //elimina el formulario de la lista
+                cmd.ExecuteNonQuery();
+                formulario formEnLista = listaFormularios.Where(formulario => formulario.id == idLocal).FirstOrDefault();
+                if (formEnLista != null)
+                    listaFormularios.Remove(formEnLista);  //elimina el formulario de la lista
                 return true;
 
             }
@@ -1020,7 +1019,7 @@ namespace GDESPACHO.Servidor
                     MySqlParameter p11 = cmd.Parameters.AddWithValue("@NIDENTDEC", d.NIDENTDEC);
                     MySqlParameter p12 = cmd.Parameters.AddWithValue("@OBSENTDEC", d.OBSENTDEC);
 
-                    int i = cmd.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
 
                     long lastid = cmd.LastInsertedId;
                     d.CVEENTDEC = (int)lastid;
@@ -1068,21 +1067,21 @@ namespace GDESPACHO.Servidor
                     MySqlParameter p11 = cmd.Parameters.AddWithValue("@NIDENTDEC", declaranteLocal.NIDENTDEC);
                     MySqlParameter p12 = cmd.Parameters.AddWithValue("@OBSENTDEC", declaranteLocal.OBSENTDEC);
 
-                    int i = cmd.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
 
-                    tblentdec provEnLista = listaDeclarantes.Where(declarante => declarante.CVEENTDEC == declaranteLocal.CVEENTDEC).FirstOrDefault();
-                    if (provEnLista != null)
+                    tblentdec decEnLista = listaDeclarantes.Where(declarante => declarante.CVEENTDEC == declaranteLocal.CVEENTDEC).FirstOrDefault();
+                    if (decEnLista != null)
                     {
-                        provEnLista.TIPDOCDEC = declaranteLocal.TIPDOCDEC;
-                        provEnLista.NUMDOCDEC = declaranteLocal.NUMDOCDEC;
-                        provEnLista.PRODOCDEC = declaranteLocal.PRODOCDEC;
-                        provEnLista.NOMENTDEC = declaranteLocal.NOMENTDEC;
-                        provEnLista.DIRENTDEC = declaranteLocal.DIRENTDEC;
-                        provEnLista.CIUENTDEC = declaranteLocal.CIUENTDEC;
-                        provEnLista.TELENTDEC = declaranteLocal.TELENTDEC;
-                        provEnLista.FIRENTDEC = declaranteLocal.FIRENTDEC;
-                        provEnLista.NIDENTDEC = declaranteLocal.NIDENTDEC;
-                        provEnLista.OBSENTDEC = declaranteLocal.OBSENTDEC;
+                        decEnLista.TIPDOCDEC = declaranteLocal.TIPDOCDEC;
+                        decEnLista.NUMDOCDEC = declaranteLocal.NUMDOCDEC;
+                        decEnLista.PRODOCDEC = declaranteLocal.PRODOCDEC;
+                        decEnLista.NOMENTDEC = declaranteLocal.NOMENTDEC;
+                        decEnLista.DIRENTDEC = declaranteLocal.DIRENTDEC;
+                        decEnLista.CIUENTDEC = declaranteLocal.CIUENTDEC;
+                        decEnLista.TELENTDEC = declaranteLocal.TELENTDEC;
+                        decEnLista.FIRENTDEC = declaranteLocal.FIRENTDEC;
+                        decEnLista.NIDENTDEC = declaranteLocal.NIDENTDEC;
+                        decEnLista.OBSENTDEC = declaranteLocal.OBSENTDEC;
                     }
                     return true;
                 }
@@ -1109,7 +1108,7 @@ namespace GDESPACHO.Servidor
                 cmd = Conexion.getConnection().CreateCommand();
                 cmd.CommandText = eliminarDeclarante;
                 MySqlParameter p = cmd.Parameters.AddWithValue("@CVEENTDEC", idLocal);
-                int i = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 tblentdec decEnLista = listaDeclarantes.Where(declarante => declarante.CVEENTDEC == idLocal).FirstOrDefault();
                 if (decEnLista != null)
                     listaDeclarantes.Remove(decEnLista);  //elimina el declarante de la lista
