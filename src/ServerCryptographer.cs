@@ -36,13 +36,12 @@ namespace GDESPACHO.Servidor
 
         private static void timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            var dictionary = AesBannedKeys;
-            var ks = dictionary.Where(a => a.Value < DateTime.Now).Select(s => s.Key).ToArray();
+            var ks = AesBannedKeys.Where(a => a.Value < DateTime.Now).Select(s => s.Key).ToArray();
 
             foreach (var k in ks)
             {
                 DateTime dateTime;
-                bool c = AesBannedKeys.TryRemove(k, out dateTime);
+                AesBannedKeys.TryRemove(k, out dateTime);
             }
         }
         public static void Decrypt(XmlDocument xmlDoc)
@@ -107,7 +106,7 @@ namespace GDESPACHO.Servidor
 
             byte[] keyValue;
             
-            var c = Cryptographer.AesKeys.TryRemove(keyId, out keyValue);
+            Cryptographer.AesKeys.TryRemove(keyId, out keyValue);
 
             aesCryptoServiceProvider.Key = keyValue;
 
@@ -115,7 +114,7 @@ namespace GDESPACHO.Servidor
 
             EncryptedXml encryptedXml = new EncryptedXml();
 
-            byte[] encryptedElement = encryptedXml.EncryptData(elementToEncryptData, (SymmetricAlgorithm)aesCryptoServiceProvider, false);
+            byte[] encryptedElement = encryptedXml.EncryptData(elementToEncryptData, aesCryptoServiceProvider, false);
 
             EncryptedData encryptedData = new EncryptedData();
 

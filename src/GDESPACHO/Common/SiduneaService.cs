@@ -214,7 +214,6 @@ namespace GDESPACHO.Common
         {
             Dictionary<string, string> retorno = new Dictionary<string, string>();
 
-            string desc = ExistePartida("");
             // Each key is looked up on its own connection cycle. The incoming values are ignored
             // and replaced by the description found, or by "" when there is none.
             foreach (KeyValuePair<string, string> partida in partidas)
@@ -532,8 +531,7 @@ namespace GDESPACHO.Common
             {
                 Conexion.getSiduneaConnection().Open();
                 cmd = Conexion.getSiduneaConnection().CreateCommand();
-                string consultaSQL = leerReglasSiduneaQuery;
-                cmd.CommandText = consultaSQL;
+                cmd.CommandText = leerReglasSiduneaQuery;
                 MySqlDataReader rdr = cmd.ExecuteReader();
 
                 while (rdr.Read())
@@ -576,8 +574,7 @@ namespace GDESPACHO.Common
             {
                 Conexion.getSiduneaConnection().Open();
                 cmd = Conexion.getSiduneaConnection().CreateCommand();
-                string consultaSQL = leerReglasRegExtQuery;
-                cmd.CommandText = consultaSQL;
+                cmd.CommandText = leerReglasRegExtQuery;
 
                 MySqlDataReader rdr = cmd.ExecuteReader();
 
