@@ -385,17 +385,13 @@ namespace GDESPACHO.Common
                 MySqlDataReader drLocMercancia = cmd.ExecuteReader();
                 if (drLocMercancia.HasRows)
                 {
-                    string compareString;
                     while (drLocMercancia.Read())
                     {
                         tbllocmer locMercancia = new tbllocmer();
 
-                        compareString = drLocMercancia.IsDBNull(0) ? "" : drLocMercancia.GetString(0);
-                        locMercancia.CVELOCMER = compareString;
+                        locMercancia.CVELOCMER = drLocMercancia.IsDBNull(0) ? "" : drLocMercancia.GetString(0);
 
-                        compareString = drLocMercancia.IsDBNull(1) ? "" : drLocMercancia.GetString(1);
-
-                        locMercancia.DESLOCMER = compareString;
+                        locMercancia.DESLOCMER = drLocMercancia.IsDBNull(1) ? "" : drLocMercancia.GetString(1);
 
                         lstLocMer.Add(locMercancia);
                     }
@@ -477,25 +473,17 @@ namespace GDESPACHO.Common
                 {
                     while (rdr.Read())
                     {
-                        string compareString;
+                        importador.NITENTIMP = rdr.IsDBNull(0) ? "" : rdr.GetString(0);
 
-                        compareString = rdr.IsDBNull(0) ? "" : rdr.GetString(0);
-                        importador.NITENTIMP = compareString;
+                        importador.NOMENTIMP = rdr.IsDBNull(1) ? "" : rdr.GetString(1);
 
-                        compareString = rdr.IsDBNull(1) ? "" : rdr.GetString(1);
-                        importador.NOMENTIMP = compareString;
+                        importador.DI1ENTIMP = rdr.IsDBNull(2) ? "" : rdr.GetString(2);
 
-                        compareString = rdr.IsDBNull(2) ? "" : rdr.GetString(2);
-                        importador.DI1ENTIMP = compareString;
+                        importador.DI2ENTIMP = rdr.IsDBNull(3) ? "" : rdr.GetString(3);
 
-                        compareString = rdr.IsDBNull(3) ? "" : rdr.GetString(3);
-                        importador.DI2ENTIMP = compareString;
+                        importador.CIUENTIMP = rdr.IsDBNull(4) ? "" : rdr.GetString(4);
 
-                        compareString = rdr.IsDBNull(4) ? "" : rdr.GetString(4);
-                        importador.CIUENTIMP = compareString;
-
-                        compareString = rdr.IsDBNull(5) ? "" : rdr.GetString(5);
-                        importador.IDEENTIMP = compareString;
+                        importador.IDEENTIMP = rdr.IsDBNull(5) ? "" : rdr.GetString(5);
 
                         return importador;
                     }
@@ -692,25 +680,19 @@ namespace GDESPACHO.Common
                 MySqlDataReader rdr = cmd.ExecuteReader();
                 if (rdr.HasRows)
                 {
-                    string compareString;
                     while (rdr.Read())
                     {
                         tblentara tablaPartida = new tblentara();
 
-                        compareString = rdr.IsDBNull(0) ? "" : rdr.GetString(0);
-                        tablaPartida.CODPOSARA = compareString;
+                        tablaPartida.CODPOSARA = rdr.IsDBNull(0) ? "" : rdr.GetString(0);
 
-                        compareString = rdr.IsDBNull(1) ? "" : rdr.GetString(1);
-                        tablaPartida.CO2POSARA = compareString;
+                        tablaPartida.CO2POSARA = rdr.IsDBNull(1) ? "" : rdr.GetString(1);
 
-                        compareString = rdr.IsDBNull(2) ? "" : rdr.GetString(2);
-                        tablaPartida.CO3POSARA = compareString;
+                        tablaPartida.CO3POSARA = rdr.IsDBNull(2) ? "" : rdr.GetString(2);
 
-                        compareString = rdr.IsDBNull(3) ? "" : rdr.GetString(3);
-                        tablaPartida.DESPOSARA = compareString;
+                        tablaPartida.DESPOSARA = rdr.IsDBNull(3) ? "" : rdr.GetString(3);
 
-                        compareString = rdr.IsDBNull(4) ? "0" : rdr.GetString(4);
-                        tablaPartida.I01POSARA = Convert.ToDouble(compareString);
+                        tablaPartida.I01POSARA = Convert.ToDouble(rdr.IsDBNull(4) ? "0" : rdr.GetString(4));
 
 
                         lstPartida.Add(tablaPartida);
@@ -753,25 +735,19 @@ namespace GDESPACHO.Common
 
                 if (rdr.HasRows)
                 {
-                    string compareString;
                     while (rdr.Read())
                     {
                         tblentara tablaPartida = new tblentara();
 
-                        compareString = rdr.IsDBNull(0) ? "" : rdr.GetString(0);
-                        tablaPartida.CODPOSARA = compareString;
+                        tablaPartida.CODPOSARA = rdr.IsDBNull(0) ? "" : rdr.GetString(0);
 
-                        compareString = rdr.IsDBNull(1) ? "" : rdr.GetString(1);
-                        tablaPartida.CO2POSARA = compareString;
+                        tablaPartida.CO2POSARA = rdr.IsDBNull(1) ? "" : rdr.GetString(1);
 
-                        compareString = rdr.IsDBNull(2) ? "" : rdr.GetString(2);
-                        tablaPartida.CO3POSARA = compareString;
+                        tablaPartida.CO3POSARA = rdr.IsDBNull(2) ? "" : rdr.GetString(2);
 
-                        compareString = rdr.IsDBNull(3) ? "" : rdr.GetString(3);
-                        tablaPartida.DESPOSARA = compareString;
+                        tablaPartida.DESPOSARA = rdr.IsDBNull(3) ? "" : rdr.GetString(3);
 
-                        compareString = rdr.IsDBNull(4) ? "0" : rdr.GetString(4);
-                        tablaPartida.I01POSARA = Convert.ToDouble(compareString);
+                        tablaPartida.I01POSARA = Convert.ToDouble(rdr.IsDBNull(4) ? "0" : rdr.GetString(4));
 
 
                         lstPartida.Add(tablaPartida);
@@ -814,16 +790,13 @@ namespace GDESPACHO.Common
                 MySqlDataReader rdr = cmd.ExecuteReader();
                 if (rdr.HasRows)
                 {
-                    string compareString;
                     while (rdr.Read())
                     {
                         tblptopai tablaPuerto = new tblptopai();
 
-                        compareString = rdr.IsDBNull(0) ? "" : rdr.GetString(0);
-                        tablaPuerto.CVEPTOPAI = compareString;
+                        tablaPuerto.CVEPTOPAI = rdr.IsDBNull(0) ? "" : rdr.GetString(0);
 
-                        compareString = rdr.IsDBNull(1) ? "" : rdr.GetString(1);
-                        tablaPuerto.DESPTOPAI = compareString;
+                        tablaPuerto.DESPTOPAI = rdr.IsDBNull(1) ? "" : rdr.GetString(1);
 
                         lstPuerto.Add(tablaPuerto);
                     }
@@ -864,16 +837,13 @@ namespace GDESPACHO.Common
                 MySqlDataReader rdr = cmd.ExecuteReader();
                 if (rdr.HasRows)
                 {
-                    string compareString;
                     while (rdr.Read())
                     {
                         tblentdoc tablaDocto = new tblentdoc();
 
-                        compareString = rdr.IsDBNull(0) ? "" : rdr.GetString(0);
-                        tablaDocto.CVEENTDOC = compareString;
+                        tablaDocto.CVEENTDOC = rdr.IsDBNull(0) ? "" : rdr.GetString(0);
 
-                        compareString = rdr.IsDBNull(1) ? "" : rdr.GetString(1);
-                        tablaDocto.DESENTDOC = compareString;
+                        tablaDocto.DESENTDOC = rdr.IsDBNull(1) ? "" : rdr.GetString(1);
 
                         lstEntDoc.Add(tablaDocto);
                     }
